@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DataONTAP.SystemSetup.MVVM.View
+{
+    public partial class ClusterProtocolsConfigurationPageView : UserControl
+    {
+        /// <summary>
+        /// Loads the markup; all fields here come from XAML.
+        /// </summary>
+        public ClusterProtocolsConfigurationPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using log4net;
+using DataONTAP.C;
+using DataONTAP.C.Types.Cluster;
+using DataONTAP.C.Types.Cluster.ModelAggregate;
+using DataONTAP.C.Types.License;
+using Common.Util;
+
+namespace DataONTAP.SystemSetup.Service.ClusterMode {
+	/// <summary>
+	/// Cluster create, join, identity and rename operations.
+	/// </summary>
+	public interface IClusterApi {
+		void Create(string name, string license);
+		/// <summary>
+		/// Poll during create or join to follow progress.
+		/// </summary>
+		ClusterCreateJoinProgressGetResult ClusterCreateJoinProgressGet();
+		/// <summary>
+		/// Joins the cluster reached at the given address.
+		/// </summary>
+		void Join(string clusterAddress);
+		ClusterIdentityInfo GetIdentity();
+		void SetName(string newName);
+	}
+}

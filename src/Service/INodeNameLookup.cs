@@ -1,0 +1,10 @@
+namespace DataONTAP.SystemSetup.Service
+{
+    /// <summary>
+    /// Maps a node system id to its node name.
+    /// </summary>
+    public interface INodeNameLookup
+    {
+        string GetNodeNameBySystemId(string systemId);
+    }
+}

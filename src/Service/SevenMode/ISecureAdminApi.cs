@@ -1,0 +1,15 @@
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C.SecureAdmin800;
+using log4net;
+
+namespace DataONTAP.SystemSetup.Service.SevenMode
+{
+	/// <summary>
+	/// SSH setup for the controller.
+	/// </summary>
+	public interface ISecureAdminApi
+	{
+        void SetSsh();
+        void EnableSsh(bool enable);
+	}
+}

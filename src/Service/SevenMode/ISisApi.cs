@@ -1,0 +1,15 @@
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C.Sis800;
+
+namespace DataONTAP.SystemSetup.Service.SevenMode
+{
+	/// <summary>
+	/// Deduplication on a volume path.
+	/// </summary>
+	public interface ISisApi
+	{
+        void EnableSis( string path );
+        void DisableSis( string path );
+        void ConfigureSis(string path, string schedule);
+	}
+}

@@ -1,0 +1,13 @@
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C.Snapshot800;
+
+namespace DataONTAP.SystemSetup.Service.SevenMode
+{
+    /// <summary>
+    /// The reserve is a percentage of the volume.
+    /// </summary>
+    public interface ISnapshotApi
+    {
+        void SetSnapShotReserve(string volumeName, long percentage);
+    }
+}

@@ -1,0 +1,28 @@
+using DataONTAP.Types.QTrees;
+using DataONTAP.SystemSetup.Model;
+using NetApp.Ontapi.Filer.Qtree60;
+
+namespace DataONTAP.SystemSetup.Service.SevenMode
+{
+    public class QTreeApi : IQTreeApi
+    {
+        private IStorageController _controller;
+
+        public QTreeApi(IStorageController controller)
+        {
+            _controller = controller;
+        }
+
+#region IQTreeApi Members
+
+        public void SetVolumeSecurity(string volume, SecurityStyle security)
+        {
+            // The volume name is put into a "/vol/" path without checking, and the style name is
+            // sent in lower case, so the enum names must match the CLI keywords.
+            var args = new[] { "qtree", "security", "/vol/" + volume, security.ToString().ToLower() };
+            _controller.System.InvokeCli(args);
+        }
+
+#endregion
+    }
+}

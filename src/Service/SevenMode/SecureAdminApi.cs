@@ -1,0 +1,36 @@
+using NetApp.Ontapi;
+using NetApp.Ontapi.Filer.Security53;
+
+namespace DataONTAP.SystemSetup.Service.SevenMode
+{
+    public class SecureAdminApi : ISecureAdminApi
+    {
+        private readonly IStorageController _controller;
+
+        public SecureAdminApi(IStorageController controller)
+        {
+            _controller = controller;
+        }
+
+        /// <summary>
+        /// Configures SSH host keys.
+        /// </summary>
+        public void SetSsh()
+        {
+            // "-f" and "-q" are passed to the setup command together with the key size arguments
+            // 768, 512 and 768.
+            var args = new[] {"secureadmin", "setup", "-f", "-q", "ssh", "768", "512", "768"};
+            _controller.System.InvokeCli(args);
+        }
+
+        /// <summary>
+        /// Passing true runs "secureadmin enable ssh" and passing false runs "disable". Both go
+        /// through the CLI, not a typed API.
+        /// </summary>
+        public void EnableSsh(bool enable)
+        {
+            var args = new[] {"secureadmin", enable ? "enable" : "disable", "ssh"};
+            _controller.System.InvokeCli(args);
+        }
+    }
+}
