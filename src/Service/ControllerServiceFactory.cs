@@ -1,7 +1,7 @@
 using System;
 using log4net;
 using System.Net;
-using NetApp.Ontapi;
+using GaldaLor.Ontapi;
 using DataONTAP.SystemSetup.Service.ClusterMode;
 using DataONTAP.SystemSetup.Service.SevenMode;
 

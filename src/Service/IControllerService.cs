@@ -1,6 +1,6 @@
 using System.Net;
 
-using NetApp.Ontapi;
+using GaldaLor.Ontapi;
 
 using DataONTAP.SystemSetup.Service.SevenMode;
 using DataONTAP.SystemSetup.Service.ClusterMode;

@@ -3,7 +3,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using DataONTAP.C.Types.Net;
 using DataONTAP.Types.Net;
-using NetApp.Ontapi.Filer.FC;
+using GaldaLor.Ontapi.Filer.FC;
 
 namespace DataONTAP.SystemSetup.Service
 {

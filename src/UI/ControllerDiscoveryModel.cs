@@ -9,7 +9,7 @@ using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.Properties;
 using DataONTAP.SystemSetup.Service;
 using log4net;
-using NetApp.Ontapi;
+using GaldaLor.Ontapi;
 using WinDHCP.Library;
 
 namespace DataONTAP.SystemSetup.UI

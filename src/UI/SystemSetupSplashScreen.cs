@@ -7,7 +7,6 @@ using DataONTAP.SystemSetup.MVVM.ViewModel;
 using DataONTAP.SystemSetup.Properties;
 using DataONTAP.SystemSetup.SoftwareUpdate;
 using log4net;
-using GaldaLorTheme;
 
 namespace DataONTAP.SystemSetup.UI {
     /// <summary> Splash screen form. </summary>

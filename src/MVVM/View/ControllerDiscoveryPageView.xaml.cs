@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.MVVM.Model;
-using DataONTAP.SystemSetup.Util;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
 using DataONTAP.SystemSetup.OS;
 using Application = System.Windows.Forms.Application;

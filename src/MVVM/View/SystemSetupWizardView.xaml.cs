@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
-using DataONTAP.SystemSetup.Util;
 using DataONTAP.SystemSetup.Wizard.UI;
 using log4net;
 using WindowsFormsUserControl = System.Windows.Forms.Control;

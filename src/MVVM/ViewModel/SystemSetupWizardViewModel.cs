@@ -13,7 +13,6 @@ using DataONTAP.SystemSetup.MVVM.Control;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.MVVM.Wizard;
 using DataONTAP.SystemSetup.UI;
-using DataONTAP.SystemSetup.Util;
 using log4net;
 using WinDHCP.Library;
 using IPAddressUtils = WinDHCP.Library.IPAddressUtils;

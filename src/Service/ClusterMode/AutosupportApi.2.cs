@@ -1,4 +1,4 @@
-using NetApp.Ontapi;
+using GaldaLor.Ontapi;
 
 using log4net;
 using DataONTAP.C;

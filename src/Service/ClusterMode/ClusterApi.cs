@@ -1,9 +1,9 @@
 using System.Linq;
 using DataONTAP.C.Types.Cluster;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C;
-using NetApp.Ontapi.Filer.C.Cluster810;
-using NetApp.Ontapi.Validate;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C;
+using GaldaLor.Ontapi.Filer.C.Cluster810;
+using GaldaLor.Ontapi.Validate;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {
@@ -59,7 +59,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 var response = _controller.Invoke(request);
                 return response.Attributes.FirstOrDefault();
             }
-            catch (NetApp.Ontapi.ErrnoException.EAPIPRIVILEGE)
+            catch (GaldaLor.Ontapi.ErrnoException.EAPIPRIVILEGE)
             {
                 return null;
             }
@@ -89,7 +89,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public string License { get; set; }
     }
 
-    [System.Xml.Serialization.XmlRoot("results", Namespace = "NetApp.Ontapi.Filer.C.Cluster.ClusterCreateResult")]
+    [System.Xml.Serialization.XmlRoot("results", Namespace = "GaldaLor.Ontapi.Filer.C.Cluster.ClusterCreateResult")]
     public class ClusterCreateResult : ApiResult
     {
     }
@@ -102,7 +102,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
     /// <summary>
     /// Required marks the attributes list as one the response must contain.
     /// </summary>
-    [System.Xml.Serialization.XmlRoot("results", Namespace = "NetApp.Ontapi.Filer.C.Cluster.ClusterCreateJoinProgressGetResult")]
+    [System.Xml.Serialization.XmlRoot("results", Namespace = "GaldaLor.Ontapi.Filer.C.Cluster.ClusterCreateJoinProgressGetResult")]
     public class ClusterCreateJoinProgressGetResult : ApiResult
     {
         [System.Xml.Serialization.XmlArray("attributes")]
@@ -131,7 +131,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public string ClusterIpAddress { get; set; }
     }
 
-    [System.Xml.Serialization.XmlRoot("results", Namespace = "NetApp.Ontapi.Filer.C.Cluster.ClusterJoinResult")]
+    [System.Xml.Serialization.XmlRoot("results", Namespace = "GaldaLor.Ontapi.Filer.C.Cluster.ClusterJoinResult")]
     public class ClusterJoinResult : ApiResult
     {
     }

@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Net;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {
@@ -56,7 +56,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             // Ping the gateway
             if (!Net.PingHost(vserver, interfaceName, gateway.ToString(), 5))
             {
-                throw new NetApp.Ontapi.NaException(ResourceStrings.ClusterPingOnTapTask_NotReachable("gateway", gateway, "address", address));
+                throw new GaldaLor.Ontapi.NaException(ResourceStrings.ClusterPingOnTapTask_NotReachable("gateway", gateway, "address", address));
             }
 
             var clusteredController = new ClusteredController(address.ToString(), this.Credentials, PreferredProtocol);
@@ -127,16 +127,16 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 }
                 catch (System.Net.Sockets.SocketException ex)
                 {
-                    throw new NetApp.Ontapi.NaConnectionException(string.Format("Host {0} could not be found", hostname), ex);
+                    throw new GaldaLor.Ontapi.NaConnectionException(string.Format("Host {0} could not be found", hostname), ex);
                 }
             }
             else
             {
-                throw new NetApp.Ontapi.NaConnectionException(string.Format("Host {0} could not be found", hostname), new System.Net.Sockets.SocketException((int)global::System.Net.Sockets.SocketError.HostNotFound));
+                throw new GaldaLor.Ontapi.NaConnectionException(string.Format("Host {0} could not be found", hostname), new System.Net.Sockets.SocketException((int)global::System.Net.Sockets.SocketError.HostNotFound));
             }
         }
 
-        public virtual T Invoke<T>(NetApp.Ontapi.NaApi<T> api, TimeSpan cmdTimeout)
+        public virtual T Invoke<T>(GaldaLor.Ontapi.NaApi<T> api, TimeSpan cmdTimeout)
         {
             TimeSpan oldTimeout = this.Timeout;
             this.Timeout = cmdTimeout;
@@ -150,7 +150,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             }
         }
 
-        public virtual T Invoke<T>(NetApp.Ontapi.NaApi<T> api)
+        public virtual T Invoke<T>(GaldaLor.Ontapi.NaApi<T> api)
         {
             if (_controller == null)
             {
@@ -160,7 +160,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             {
                 return _TryInvoke(api);
             }
-            catch (NetApp.Ontapi.NaConnectionException)
+            catch (GaldaLor.Ontapi.NaConnectionException)
             {
                 // try again with https/http switched
                 if (this.PreferredProtocol == SevenMode.ManagementProtocol.Auto && this.CurrentProtocol == Service.SevenMode.ManagementProtocol.Auto)
@@ -171,7 +171,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             }
         }
 
-        public virtual T InvokeOnVServer<T>(string vserver, NetApp.Ontapi.NaApi<T> api)
+        public virtual T InvokeOnVServer<T>(string vserver, GaldaLor.Ontapi.NaApi<T> api)
         {
             if (_controller == null)
             {
@@ -184,7 +184,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 _controller.Vserver = vserver;
                 return _TryInvoke(api);
             }
-            catch (NetApp.Ontapi.NaConnectionException)
+            catch (GaldaLor.Ontapi.NaConnectionException)
             {
                 if (this.PreferredProtocol != SevenMode.ManagementProtocol.Auto || this.CurrentProtocol != Service.SevenMode.ManagementProtocol.Auto)
                 {
@@ -199,7 +199,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             return _TryHttp(api);
         }
 
-        internal virtual T _TryInvoke<T>(NetApp.Ontapi.NaApi<T> api)
+        internal virtual T _TryInvoke<T>(GaldaLor.Ontapi.NaApi<T> api)
         {
             try
             {
@@ -209,28 +209,28 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             }
             catch (System.Net.Sockets.SocketException ex)
             {
-                throw new NetApp.Ontapi.NaConnectionException(GetConnectionErrorMessage(), ex);
+                throw new GaldaLor.Ontapi.NaConnectionException(GetConnectionErrorMessage(), ex);
             }
-            catch (NetApp.Ontapi.NaConnectionException)
+            catch (GaldaLor.Ontapi.NaConnectionException)
             {
                 throw;
             }
-            catch (NetApp.Ontapi.NaAuthException)
+            catch (GaldaLor.Ontapi.NaAuthException)
             {
                 throw;
             }
-            catch (NetApp.Ontapi.NaException ex)
+            catch (GaldaLor.Ontapi.NaException ex)
             {
                 // SOAP SocketException
                 if (ex.InnerException is System.Net.WebException)
                 {
-                    throw new NetApp.Ontapi.NaConnectionException(GetConnectionErrorMessage(), ex);
+                    throw new GaldaLor.Ontapi.NaConnectionException(GetConnectionErrorMessage(), ex);
                 }
                 throw;
             }
             catch (System.Net.WebException ex)
             {
-                throw new NetApp.Ontapi.NaConnectionException(GetConnectionErrorMessage(), ex);
+                throw new GaldaLor.Ontapi.NaConnectionException(GetConnectionErrorMessage(), ex);
             }
         }
 
@@ -240,7 +240,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             return msg;
         }
 
-        internal virtual T _TryHttp<T>(NetApp.Ontapi.NaApi<T> api)
+        internal virtual T _TryHttp<T>(GaldaLor.Ontapi.NaApi<T> api)
         {
             _controller.Port = 80;
             _controller.Protocol = Api.Ontapi.ServerProtocol.Http;
@@ -300,11 +300,11 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             }
         }
 
-        public NetApp.Ontapi.ConnectionType GetConnectionType()
+        public GaldaLor.Ontapi.ConnectionType GetConnectionType()
         {
             if (_controller != null)
                 return _controller.GetConnectionType();
-            return NetApp.Ontapi.ConnectionType.None;
+            return GaldaLor.Ontapi.ConnectionType.None;
         }
 
         public override string ToString()
@@ -314,7 +314,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         #region IClusteredController Members
 
-        public NetApp.Ontapi.OntapiCredential Credentials
+        public GaldaLor.Ontapi.OntapiCredential Credentials
         {
             get
             {

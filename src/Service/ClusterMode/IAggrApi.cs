@@ -8,8 +8,8 @@ using DataONTAP.C.Types.Cluster.ModelAggregate;
 using DataONTAP.C.Types.License;
 using DataONTAP.C.Types.StorageDisk;
 using DataONTAP.SystemSetup.SystemValidation;
-using NetApp.Ontapi.Filer.C;
-using NetApp.Ontapi.Filer.C.Cf810;
+using GaldaLor.Ontapi.Filer.C;
+using GaldaLor.Ontapi.Filer.C.Cf810;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {
     /// <summary>

@@ -1,4 +1,4 @@
-using NetApp.Ontapi.Filer.C.Cf810;
+using GaldaLor.Ontapi.Filer.C.Cf810;
 using log4net;
 using DataONTAP.C.Types.Cf;
 

@@ -3,8 +3,8 @@ using DataONTAP.C;
 using log4net;
 
 using DataONTAP.C.Types.Cifs;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C;
 using System.Security.Principal;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using log4net;
 using DataONTAP.C.Types.StorageDisk;
-using NetApp.Ontapi;
+using GaldaLor.Ontapi;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {
     using StringArrayList = List<string>;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using DataONTAP.C;
 using DataONTAP.C.Types;
 using log4net;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {
 	/// <summary>

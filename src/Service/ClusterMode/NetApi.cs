@@ -5,9 +5,9 @@ using System.Net;
 using System.Xml.Serialization;
 using DataONTAP.C.Types.Net;
 using log4net;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C.Net810;
-using NetApp.Ontapi.Filer.C.System820;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C.Net810;
+using GaldaLor.Ontapi.Filer.C.System820;
 using DataONTAP.SystemSetup.Service.Constants;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
@@ -25,7 +25,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// The namespace string identifies this result type for the serializer and must stay unique
         /// to this result.
         /// </summary>
-        [XmlRoot("results", Namespace = "NetApp.Ontapi.Filer.C.Net.NetOptionsGetResult")]
+        [XmlRoot("results", Namespace = "GaldaLor.Ontapi.Filer.C.Net.NetOptionsGetResult")]
         public class NetOptionsGetResult : ApiResult
         {
             [XmlElement("net-options")]
@@ -62,7 +62,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// <summary>
         /// The result carries no fields; success is shown only by the call not throwing.
         /// </summary>
-        [XmlRoot("results", Namespace = "NetApp.Ontapi.Filer.C.Net.NetOptionsModifyResult")]
+        [XmlRoot("results", Namespace = "GaldaLor.Ontapi.Filer.C.Net.NetOptionsModifyResult")]
         public class NetOptionsModifyResult : ApiResult
         {
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Validate;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Validate;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -19,7 +19,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         {
             // The service is created with NFS access already switched on, so no separate enable
             // call is needed.
-            var api = new NetApp.Ontapi.Filer.C.Nfs820.NfsServiceCreate()
+            var api = new GaldaLor.Ontapi.Filer.C.Nfs820.NfsServiceCreate()
             {
                 IsNfsAccessEnabled = true
             };
@@ -28,7 +28,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public void DestroyNfsService(string vserver)
         {
-            var api = new NetApp.Ontapi.Filer.C.Nfs820.NfsServiceDestroy();
+            var api = new GaldaLor.Ontapi.Filer.C.Nfs820.NfsServiceDestroy();
             this._controller.InvokeOnVServer(vserver, api);
         }
 
@@ -36,8 +36,8 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         {
             // The controller's iterator collects every matching record for the vserver into one
             // list.
-            var result = _controller.Iterator.GetItemsForVserver<NetApp.Ontapi.Filer.C.Nfs820.NfsServiceGetIter,
-                NfsInfo, NetApp.Ontapi.Filer.C.Nfs820.NfsServiceGetIterResult>(vserver);
+            var result = _controller.Iterator.GetItemsForVserver<GaldaLor.Ontapi.Filer.C.Nfs820.NfsServiceGetIter,
+                NfsInfo, GaldaLor.Ontapi.Filer.C.Nfs820.NfsServiceGetIterResult>(vserver);
 
             return result;
         }

@@ -17,29 +17,29 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public IList<ExportPolicyInfo> GetExportPolicies(string vserver)
         {
-            var result = _controller.Iterator.GetItemsForVserver<NetApp.Ontapi.Filer.C.Exports810.ExportPolicyGetIter,
-                ExportPolicyInfo, NetApp.Ontapi.Filer.C.Exports810.ExportPolicyGetIterResult>(vserver);
+            var result = _controller.Iterator.GetItemsForVserver<GaldaLor.Ontapi.Filer.C.Exports810.ExportPolicyGetIter,
+                ExportPolicyInfo, GaldaLor.Ontapi.Filer.C.Exports810.ExportPolicyGetIterResult>(vserver);
 
             return result;
         }
 
         public IList<ExportRuleInfo> GetExportRules(string vserver)
         {
-            var result = _controller.Iterator.GetItemsForVserver<NetApp.Ontapi.Filer.C.Exports810.ExportRuleGetIter,
-                ExportRuleInfo, NetApp.Ontapi.Filer.C.Exports810.ExportRuleGetIterResult>(vserver);
+            var result = _controller.Iterator.GetItemsForVserver<GaldaLor.Ontapi.Filer.C.Exports810.ExportRuleGetIter,
+                ExportRuleInfo, GaldaLor.Ontapi.Filer.C.Exports810.ExportRuleGetIterResult>(vserver);
 
             return result;
         }
 
         public ExportPolicyInfo[] CreateExportPolicy(string vserver, string policyName)
         {
-            var api = new NetApp.Ontapi.Filer.C.Exports810.ExportPolicyCreate
+            var api = new GaldaLor.Ontapi.Filer.C.Exports810.ExportPolicyCreate
             {
                 PolicyName = policyName
             };
 
             // Returns whatever Result the create response carries, which may be null.
-            var response = this._controller.InvokeOnVServer<NetApp.Ontapi.Filer.C.Exports810.ExportPolicyCreateResult>(vserver, api);
+            var response = this._controller.InvokeOnVServer<GaldaLor.Ontapi.Filer.C.Exports810.ExportPolicyCreateResult>(vserver, api);
 
             return response.Result;
         }
@@ -48,7 +48,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         {
             // Each access style becomes a one-element array, so a rule carries exactly one ro, rw
             // and superuser style; setuid and device files are always allowed.
-            var api = new NetApp.Ontapi.Filer.C.Exports810.ExportRuleCreate
+            var api = new GaldaLor.Ontapi.Filer.C.Exports810.ExportRuleCreate
             {
                 PolicyName = policyName,
                 ClientMatch = clientMatch,

@@ -1,4 +1,4 @@
-using NetApp.Ontapi.Filer.C.Qtree820;
+using GaldaLor.Ontapi.Filer.C.Qtree820;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -1,6 +1,6 @@
-using NetApp.Ontapi;
-using NetApp.Ontapi.ErrnoException;
-using NetApp.Ontapi.Filer.C.System810;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.ErrnoException;
+using GaldaLor.Ontapi.Filer.C.System810;
 using System;
 using System.Globalization;
 

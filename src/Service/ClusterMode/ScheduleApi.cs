@@ -1,4 +1,4 @@
-using NetApp.Ontapi;
+using GaldaLor.Ontapi;
 using System.Linq;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
@@ -21,7 +21,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// </summary>
         public void CreateSchedule(string vserver, string scheduleName, long hour, string comment = "")
         {
-            var api = new NetApp.Ontapi.Filer.C.Job810.JobScheduleCronCreate()
+            var api = new GaldaLor.Ontapi.Filer.C.Job810.JobScheduleCronCreate()
             {
                 JobScheduleName = scheduleName,
                 JobScheduleCronHour = new[] { hour},
@@ -33,7 +33,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public bool ScheduleExists(string vserver, string scheduleName)
         {
-            var api = new NetApp.Ontapi.Filer.C.Job810.JobScheduleCronGetIter()
+            var api = new GaldaLor.Ontapi.Filer.C.Job810.JobScheduleCronGetIter()
             {
                 Query = new[]
                 {
@@ -51,7 +51,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             };
 
             // Only the first page of results is read, with no next-tag paging.
-            var result = this._controller.InvokeOnVServer<NetApp.Ontapi.Filer.C.Job810.JobScheduleCronGetIterResult>(vserver, api).AttributesList;
+            var result = this._controller.InvokeOnVServer<GaldaLor.Ontapi.Filer.C.Job810.JobScheduleCronGetIterResult>(vserver, api).AttributesList;
 
             // The name is compared again here, matching exactly and case-sensitively.
             return result != null && result.Any(attr => attr.JobScheduleName == scheduleName);

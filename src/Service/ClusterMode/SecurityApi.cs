@@ -1,6 +1,6 @@
 using DataONTAP.C.Types.Security;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C.Security810;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C.Security810;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using DataONTAP.C.Types.Sis;
-using NetApp.Ontapi;
-using NetApp.Ontapi.ErrnoException;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.ErrnoException;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {
@@ -20,7 +20,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// </summary>
         public void CreatePolicy(string vserver, string policyName, string scheduleName, string comment = "")
         {
-            var api = new NetApp.Ontapi.Filer.C.Sis820.SisPolicyCreate
+            var api = new GaldaLor.Ontapi.Filer.C.Sis820.SisPolicyCreate
             {
                 PolicyName = policyName,
                 Schedule = scheduleName,
@@ -34,7 +34,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public void ModifyPolicy(string vserver, string policyName, string scheduleName, string comment = "")
         {
-            var api = new NetApp.Ontapi.Filer.C.Sis820.SisPolicyModify
+            var api = new GaldaLor.Ontapi.Filer.C.Sis820.SisPolicyModify
             {
                 PolicyName = policyName,
                 Schedule = scheduleName,
@@ -48,7 +48,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public bool PolicyExists(string vserver, string policyName)
         {
-            var api = new NetApp.Ontapi.Filer.C.Sis820.SisPolicyGetIter()
+            var api = new GaldaLor.Ontapi.Filer.C.Sis820.SisPolicyGetIter()
             {
                 Query = new[]
                 {
@@ -75,7 +75,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public bool PolicyHasSchedule(string vserver, string policyName, string scheduleName)
         {
-            var api = new NetApp.Ontapi.Filer.C.Sis820.SisPolicyGetIter()
+            var api = new GaldaLor.Ontapi.Filer.C.Sis820.SisPolicyGetIter()
             {
                 Query = new[]
                 {
@@ -101,7 +101,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public bool PolicySetOnVolume(string vserver, string policyName, string path)
         {
-            var api = new NetApp.Ontapi.Filer.C.Sis820.SisGetIter()
+            var api = new GaldaLor.Ontapi.Filer.C.Sis820.SisGetIter()
             {
                 Query = new[]
                 {
@@ -129,7 +129,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         {
             // Deduplication has to be enabled on the volume before a policy can be applied to it.
             EnsureSisEnabled(vserver, volume);
-            var api = new NetApp.Ontapi.Filer.C.Sis820.SisSetConfig
+            var api = new GaldaLor.Ontapi.Filer.C.Sis820.SisSetConfig
             {
                 PolicyName = policyName,
                 Path = "/vol/" + volume
@@ -150,13 +150,13 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             {
                 try
                 {
-                    _controller.InvokeOnVServer(vserver, new NetApp.Ontapi.Filer.C.Sis820.SisEnable() { Path = volPath });
+                    _controller.InvokeOnVServer(vserver, new GaldaLor.Ontapi.Filer.C.Sis820.SisEnable() { Path = volPath });
                 }
                 catch (NaException)
                 {
                     // It's possible to get an error if sis is already enabled, if this sis status is active then it's ok to carry on.
                     var status = _controller.InvokeOnVServer(vserver,
-                        new NetApp.Ontapi.Filer.C.Sis820.SisStatus()
+                        new GaldaLor.Ontapi.Filer.C.Sis820.SisStatus()
                         { Path = volPath });
 
                     // The enable error is ignored only when the first status entry reads exactly
@@ -169,7 +169,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             }
             else
             {
-                _controller.InvokeOnVServer(vserver, new NetApp.Ontapi.Filer.C.Sis820.SisDisable() { Path = volPath });
+                _controller.InvokeOnVServer(vserver, new GaldaLor.Ontapi.Filer.C.Sis820.SisDisable() { Path = volPath });
             }
         }
     }

@@ -1,7 +1,7 @@
 using System.Linq;
 using log4net;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.C.System810;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.C.System810;
 using System.Reflection;
 using DataONTAP.C.Types.System;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using NetApp.Ontapi.Filer.C.Clock810;
+using GaldaLor.Ontapi.Filer.C.Clock810;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using DataONTAP.C.Types.Volume;
-using NetApp.Ontapi.Filer.C.Volume820;
+using GaldaLor.Ontapi.Filer.C.Volume820;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DataONTAP.C.Types.Vserver;
-using NetApp.Ontapi.Filer.C.Vserver810;
+using GaldaLor.Ontapi.Filer.C.Vserver810;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

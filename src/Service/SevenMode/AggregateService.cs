@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using DataONTAP.Types.Aggr;
-using NetApp.Ontapi.Filer.Aggr801;
+using GaldaLor.Ontapi.Filer.Aggr801;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,4 +1,4 @@
-using NetApp.Ontapi.Filer.System801;
+using GaldaLor.Ontapi.Filer.System801;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,7 +1,7 @@
 using System;
 using DataONTAP.SystemSetup.C.Types.Cifs;
 using DataONTAP.SystemSetup.Service.SevenMode.ConfigFile;
-using NetApp.Ontapi.Filer.Cifs733;
+using GaldaLor.Ontapi.Filer.Cifs733;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

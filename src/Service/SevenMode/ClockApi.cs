@@ -1,5 +1,5 @@
 using System;
-using NetApp.Ontapi.Filer.Clock73;
+using GaldaLor.Ontapi.Filer.Clock73;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

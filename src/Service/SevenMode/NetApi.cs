@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using DataONTAP.Types.Net;
 using DataONTAP.SystemSetup.Model;
-using NetApp.Ontapi.Filer.Net802;
+using GaldaLor.Ontapi.Filer.Net802;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {
@@ -91,7 +91,7 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
                 result = PingHost(hostname);
                 return (result.PacketsReceived ?? 0) > 0;
             }
-            catch (NetApp.Ontapi.NaErrnoException)
+            catch (GaldaLor.Ontapi.NaErrnoException)
             {
                 return false;
             }

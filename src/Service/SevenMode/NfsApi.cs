@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using DataONTAP.Types.Nfs;
-using NetApp.Ontapi.Filer.Nfs73;
+using GaldaLor.Ontapi.Filer.Nfs73;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DataONTAP.Types.Options;
-using NetApp.Ontapi.Filer.Options;
+using GaldaLor.Ontapi.Filer.Options;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

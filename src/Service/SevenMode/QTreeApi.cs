@@ -1,6 +1,6 @@
 using DataONTAP.Types.QTrees;
 using DataONTAP.SystemSetup.Model;
-using NetApp.Ontapi.Filer.Qtree60;
+using GaldaLor.Ontapi.Filer.Qtree60;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
-using NetApp.Ontapi;
-using NetApp.Ontapi.Validate;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Validate;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {
@@ -19,7 +19,7 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
     /// <summary>
     /// The result namespace string has to match the one the response is deserialized with.
     /// </summary>
-    [XmlRoot("results", Namespace = "NetApp.Ontapi.Filer.Registry.RegistryGetResult")]
+    [XmlRoot("results", Namespace = "GaldaLor.Ontapi.Filer.Registry.RegistryGetResult")]
     public class RegistryGetResult : ApiResult
     {
         [XmlElement("registry-value")]
@@ -40,7 +40,7 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
     }
 
     [XmlRoot("results",
-              Namespace = "NetApp.Ontapi.Filer.Registry.RegistrySetResult")]
+              Namespace = "GaldaLor.Ontapi.Filer.Registry.RegistrySetResult")]
     public class RegistrySetResult : ApiResult
     {
         /// <summary>

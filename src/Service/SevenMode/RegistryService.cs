@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using NetApp.Ontapi.ErrnoException;
-using NetApp.Ontapi.File;
+using GaldaLor.Ontapi.ErrnoException;
+using GaldaLor.Ontapi.File;
 using DataONTAP.SystemSetup.Model;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
@@ -33,7 +33,7 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
 		/// Retries once, three seconds after a not-ready registry error. A second failure of any
 		/// kind goes to the caller.
 		/// </summary>
-		private TResult RegistryRetryIfNotReady<TResult>(NetApp.Ontapi.NaApi<TResult> command)
+		private TResult RegistryRetryIfNotReady<TResult>(GaldaLor.Ontapi.NaApi<TResult> command)
 		{
 			try
 			{

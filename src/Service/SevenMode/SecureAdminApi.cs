@@ -1,5 +1,5 @@
-using NetApp.Ontapi;
-using NetApp.Ontapi.Filer.Security53;
+using GaldaLor.Ontapi;
+using GaldaLor.Ontapi.Filer.Security53;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

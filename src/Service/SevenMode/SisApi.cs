@@ -1,4 +1,4 @@
-using NetApp.Ontapi.Filer.Sis810;
+using GaldaLor.Ontapi.Filer.Sis810;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

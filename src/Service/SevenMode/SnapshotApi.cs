@@ -1,4 +1,4 @@
-using NetApp.Ontapi.Filer.Snapshot73;
+using GaldaLor.Ontapi.Filer.Snapshot73;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using NetApp.Ontapi.ErrnoException;
+using GaldaLor.Ontapi.ErrnoException;
 using log4net;
 using DataONTAP.C.Types.Cifs;
 using DataONTAP.SystemSetup.MVVM.View;
