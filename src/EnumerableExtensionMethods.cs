@@ -33,5 +33,27 @@ namespace DataONTAP.SystemSetup
             var knownKeys = new HashSet<TKey>();
             return source.Where(element => knownKeys.Add(keySelector(element)));
         }
+
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Splits the list in order into lists of batchSize items; the last may be shorter, e.g.
+        /// 5 items in batches of 2 give 2, 2 and 1.
+        /// </summary>
+        public static IList<IList<T>> GetBatches<T>(this IList<T> source, int batchSize)
+        {
+            var batches = new List<IList<T>>();
+            for (int start = 0; start < source.Count; start += batchSize)
+            {
+                batches.Add(source.Skip(start).Take(batchSize).ToList());
+            }
+            return batches;
+        }
     }
 }

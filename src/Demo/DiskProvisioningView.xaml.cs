@@ -251,7 +251,7 @@ namespace DataONTAP.SystemSetup.Demo
             SystemSetupWizardModel = SystemSetupWizardViewModel.SystemSetupWizardModel;
              
             ClusterStoragePoolConfigurationPageViewModel = SystemSetupWizardViewModel.ClusterStoragePoolConfigurationPageViewModel;
-            SystemSetupWizardModel.ClusterModeSystem.Nodes.Clear();
+            SystemSetupWizardModel.ClusterNodes.Nodes.Clear();
             ClusterStoragePoolConfigurationPageViewModel.PageVisibility = System.Windows.Visibility.Collapsed;
         }
 
@@ -286,9 +286,9 @@ namespace DataONTAP.SystemSetup.Demo
 
                 // AddTestUnit appends a new availability unit, so the last one in the list belongs
                 // to this storage system.
-                Helpers.AddTestUnit(SystemSetupWizardModel.ClusterModeSystem, storageSystem.NodeNamePrefix, storageSystem.NodesNumberInt, storageSystem.System, SelectedVersion);
+                Helpers.AddTestUnit(SystemSetupWizardModel.ClusterNodes, storageSystem.NodeNamePrefix, storageSystem.NodesNumberInt, storageSystem.System, SelectedVersion);
 				// a little bit artificial way to take last added availability unit we have just added
-                AvailabilityUnit lastAvailabilityUnit = SystemSetupWizardModel.ClusterModeSystem.AvailabilityUnits.Last();
+                AvailabilityUnit lastAvailabilityUnit = SystemSetupWizardModel.ClusterNodes.AvailabilityUnits.Last();
 
 				// checking whether we have partitioned disks in this system
                 bool partitioned = storageSystem.Disks.Any(batch => batch.Partitioned);
@@ -357,7 +357,7 @@ namespace DataONTAP.SystemSetup.Demo
 
             // The cluster-wide counts merge the disks and aggregates of every system; each unit
             // also keeps its own counts.
-            SystemSetupWizardModel.ClusterModeSystem.DiskCounts = new ClusterDiskCounts(aggrDiskLayouts, aggrAggregates, Helpers.MaxAggrCapacity);
+            SystemSetupWizardModel.ClusterNodes.DiskCounts = new ClusterDiskCounts(aggrDiskLayouts, aggrAggregates, Helpers.MaxAggrCapacity);
 
             ClusterStoragePoolConfigurationPageViewModel.DefineCurrentConfiguration();
 			ClusterStoragePoolConfigurationPageViewModel.PageVisibility = Visibility.Visible;
@@ -369,7 +369,7 @@ namespace DataONTAP.SystemSetup.Demo
 		private void FillOutAggregates()
 		{
             Aggregates.Clear();
-            ClusterContext context = SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext context = SystemSetupWizardModel.ClusterNodes;
             var tasks = new ClusterCreateAggregatesTask();
 			List<PoolOption> validOptions = ClusterStoragePoolConfigurationPageViewModel.GetValidOptions();
 			// The last valid pool option is left out of the list. An empty validOptions would make

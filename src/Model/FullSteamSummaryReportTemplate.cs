@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 using DataONTAP.Api;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using net = System.Net;
 using System.Web;
 using DataONTAP.SystemSetup.Service;
@@ -15,7 +15,7 @@ using DataONTAP.Api.Cluster.Aggr;
 namespace DataONTAP.SystemSetup.Model
 {
 	[GeneratedCodeAttribute("Microsoft.VisualStudio.TextTemplating", "11.0.0.0")]
-	public class FullSteamSummaryReportTemplate : FullSteamSummaryReportTemplateBase
+	public class FullSteamSummaryReportTemplate : ClusterSummaryReportTemplateBase
 	{
 		// We define these here, because the auto-generated code yields warning
 		private static readonly StringResource Enabled = "Enabled";

@@ -1,4 +1,3 @@
-using DataONTAP.SystemSetup.Model.ClusterConfig;
 using DataONTAP.SystemSetup.Model.Validation;
 
 namespace DataONTAP.SystemSetup.Model

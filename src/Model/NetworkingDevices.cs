@@ -1,5 +1,6 @@
 using DataONTAP.Api.Cluster;
 using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.Service.ClusterMode;
 using WinDHCP.Library;
 using System;
@@ -330,7 +331,7 @@ namespace DataONTAP.SystemSetup.Model
       public NetPortInfo GetFirstAvailableDataPort(ClusterContext context, string nodeName)
       {
          // An empty node name searches operational data ports on every node.
-         var dataPorts = context.Service.Net.GetDataPorts(true).Where(p => string.IsNullOrEmpty(nodeName) || p.Node == nodeName);
+         var dataPorts = context.Service.Net.GetDataPorts(onlyConnected: true).Where(p => string.IsNullOrEmpty(nodeName) || p.Node == nodeName);
 
          // Picks the first configured port that is also reported as an operational data port,
          // keeping the configured order.

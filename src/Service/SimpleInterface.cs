@@ -3,7 +3,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using DataONTAP.C.Types.Net;
 using DataONTAP.Types.Net;
-using GaldaLor.Ontapi.Filer.FC;
 
 namespace DataONTAP.SystemSetup.Service
 {

@@ -1,12 +1,8 @@
 using System;
-using DataONTAP.SystemSetup.Helpers;
-using DataONTAP.SystemSetup.Helpers.ClusterMode.ShutDown;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using System.Net;
-using DataONTAP.SystemSetup.Extensions;
 using DataONTAP.SystemSetup.Service;
-using ObjectExtensionMethods = DataONTAP.SystemSetup.Helpers.ObjectExtensionMethods;
 using DataONTAP.SystemSetup.MVVM.View;
 
 namespace DataONTAP.SystemSetup.Tasks

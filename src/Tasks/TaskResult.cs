@@ -5,6 +5,49 @@ using System.Linq;
 namespace DataONTAP.SystemSetup.Tasks
 {
   /// <summary>
+  /// The outcome of a task: it succeeded unless it holds an error; warnings do not make it fail.
+  /// </summary>
+  public class TaskResult
+  {
+    private readonly List<string> _errors = new List<string>();
+    private readonly List<string> _warnings = new List<string>();
+
+    public List<string> Errors { get { return _errors; } }
+    public List<string> Warnings { get { return _warnings; } }
+
+    public bool Successful { get { return _errors.Count == 0; } }
+
+    public static TaskResult Success()
+    {
+      return new TaskResult();
+    }
+
+    public static TaskResult Fail(string error)
+    {
+      var result = new TaskResult();
+      result.AddError(error);
+      return result;
+    }
+
+    public static TaskResult Warn(string warning)
+    {
+      var result = new TaskResult();
+      result.AddWarning(warning);
+      return result;
+    }
+
+    public void AddError(string error)
+    {
+      _errors.Add(error);
+    }
+
+    public void AddWarning(string warning)
+    {
+      _warnings.Add(warning);
+    }
+  }
+
+  /// <summary>
   /// Task result that also carries structured validation errors alongside the text errors and
   /// warnings.
   /// </summary>

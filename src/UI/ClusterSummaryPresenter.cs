@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.SystemSetup.Utility;
 using DataONTAP.SystemSetup.Wizard.UI;
 
 namespace DataONTAP.SystemSetup.UI
@@ -65,7 +64,9 @@ namespace DataONTAP.SystemSetup.UI
             };
 
             report.Initialize();
-            File.WriteAllText(GetReportFilePath(), report.TransformText());
+            var reportFilePath = GetReportFilePath();
+            Directory.CreateDirectory(Path.GetDirectoryName(reportFilePath));
+            File.WriteAllText(reportFilePath, report.TransformText());
         }
 
         internal Uri GetSummaryReportUrl()

@@ -103,7 +103,9 @@ namespace DataONTAP.SystemSetup.UI
         {
             var template = new SummaryReportTemplate(_wizardModel.SevenModeControllers);
 
-            File.WriteAllText(GetReportFilePath(), template.TransformText());
+            var reportFilePath = GetReportFilePath();
+            Directory.CreateDirectory(Path.GetDirectoryName(reportFilePath));
+            File.WriteAllText(reportFilePath, template.TransformText());
         }
 
         internal Uri GetSummaryReportUrl()

@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Windows.Forms;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.Wizard;
-using DataONTAP.SystemSetup.Net;
 using log4net;
 using DataONTAP.SystemSetup.Properties;
 using DataONTAP.SystemSetup.Tasks;

@@ -1,6 +1,5 @@
 using System.Net.NetworkInformation;
 using System.Windows.Controls;
-using Localizations;
 using System;
 using System.Net;
 using Microsoft.Win32;

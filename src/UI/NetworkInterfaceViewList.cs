@@ -13,7 +13,7 @@ namespace DataONTAP.SystemSetup.UI
         public void UpdateOrAdd(SimpleInterface iface)
         {
             // Ports that are not data interfaces are ignored.
-            if (!SevenMode.NetApi.DataInterfaceNames.Contains(iface.Name))
+            if (!Service.SevenMode.NetApi.DataInterfaceNames.Contains(iface.Name))
             {
                 return;
             }

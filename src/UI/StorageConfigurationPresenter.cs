@@ -4,7 +4,6 @@ using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.Model.Validation;
 using DataONTAP.SystemSetup.Service;
 using DataONTAP.SystemSetup.Tasks;
-using DataONTAP.SystemSetup.Tasks.Steps;
 using DataONTAP.SystemSetup.Wizard.UI;
 
 namespace DataONTAP.SystemSetup.UI

@@ -44,7 +44,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
             var rootViewModel = property.MasterViewModel;
             if (rootViewModel != null)
             {
-                var cluster = rootViewModel.SystemSetupWizardModel.ClusterModeSystem;
+                var cluster = rootViewModel.SystemSetupWizardModel.ClusterNodes;
                 //If the system is lower then Fs0 it has no concept of vserver
                 if(cluster.OntapVersion < Service.GaldalorVersion.Fs0)
                 {

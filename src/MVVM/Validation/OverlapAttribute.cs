@@ -1,6 +1,5 @@
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
-using DataONTAP.SystemSetup.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using DataONTAP.SystemSetup.MVVM.ViewModel;
-using DataONTAP.SystemSetup.Utils;
 using System;
 using System.Net.Sockets;
 using WinDHCP.Library;

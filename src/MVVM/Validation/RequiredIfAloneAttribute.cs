@@ -1,5 +1,4 @@
 using DataONTAP.SystemSetup.MVVM.ViewModel;
-using DataONTAP.SystemSetup.Utils;
 using System.ComponentModel;
 using System.Linq;
 

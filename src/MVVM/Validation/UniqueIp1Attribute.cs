@@ -64,7 +64,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
                 return true;
             }
 
-            ClusterContext model = property.MasterViewModel.SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext model = property.MasterViewModel.SystemSetupWizardModel.ClusterNodes;
 
             // Checks against configured service processor addresses run only while the service
             // processor is not configured.

@@ -1,4 +1,3 @@
-using DataONTAP.SystemSetup.MVVM.Model;
 using log4net;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using DataONTAP.SystemSetup.MVVM.Model;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
 using log4net;
 using System.Windows;

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using DataONTAP.SystemSetup.MVVM.View.FullSteam;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
-using MVVM.Component;
-using MVVM.Model;
-using MVVM.Service;
 
 namespace DataONTAP.SystemSetup.MVVM.View {
     /// <summary>

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using MVVM.Component;
-using MVVM.Model;
-using MVVM.Service;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
-using DataONTAP.SystemSetup.MVVM.View.FullSteam;
 
 namespace DataONTAP.SystemSetup.MVVM.View {
 	/// <summary>

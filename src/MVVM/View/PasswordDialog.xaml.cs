@@ -16,5 +16,11 @@ namespace DataONTAP.SystemSetup.MVVM.View
             // Every new instance shows Warning in its Image element.
             Image.Source = Warning;
         }
+
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            // PasswordBox.Password is not a dependency property, so it is copied by hand.
+            ((DataONTAP.SystemSetup.MVVM.ViewModel.PasswordViewModel)DataContext).OpenPassword = PasswordBox.Password;
+        }
     }
 }

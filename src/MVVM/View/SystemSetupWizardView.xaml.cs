@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
@@ -118,6 +119,14 @@ namespace DataONTAP.SystemSetup.MVVM.View
 
             // From here on, Page shows whichever page the view model makes active.
             viewModel.SetActive += viewModel_SetActive;
+            ((INotifyPropertyChanged)viewModel).PropertyChanged += viewModel_PropertyChanged;
+        }
+
+        private void viewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // The wizard is finished or cancelled when its Close flag becomes true.
+            if (e.PropertyName == "Close" && ((ISystemSetupWizardViewModel)DataContext).Close)
+                Close();
         }
 
         private void viewModel_SetActive(object sender, EventArgs e)

@@ -4,13 +4,10 @@ using System.ComponentModel;
 using System.Net;
 using System.Net.Sockets;
 using System.Windows.Input;
-using DataONTAP.SystemSetup.Extract;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.MVVM.Validation;
-using DataONTAP.SystemSetup.Utils;
 using WinDHCP.Library;
 using System.Linq;
-using DataONTAP.BaseLibrary;
 
 namespace DataONTAP.SystemSetup.MVVM.ViewModel
 {

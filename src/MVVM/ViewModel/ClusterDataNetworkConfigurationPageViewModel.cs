@@ -9,6 +9,7 @@ using System.Windows;
 using log4net;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.Validation;
+using DataONTAP.SystemSetup.MVVM.Wizard;
 using DataONTAP.SystemSetup.Tasks;
 using DataONTAP.SystemSetup.Tasks.ClusterMode;
 using DataONTAP.SystemSetup.UI;

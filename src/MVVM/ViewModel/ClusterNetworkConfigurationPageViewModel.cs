@@ -8,7 +8,6 @@ using DataONTAP.SystemSetup.MVVM.Wizard;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.Tasks;
 using log4net;
-using GaldaLor.PowerShell.Toolkit;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using DataONTAP.SystemSetup.MVVM.Framework;

@@ -1,5 +1,5 @@
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.SystemSetup.Model.ClusterConfig;
+using static DataONTAP.SystemSetup.Model.ClusterConfig;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.MVVM.Wizard;
 using DataONTAP.SystemSetup.Service.ClusterMode;

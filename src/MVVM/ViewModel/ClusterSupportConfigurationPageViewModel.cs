@@ -6,10 +6,8 @@ using System.Windows;
 using System.Windows.Input;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.SystemSetup.Tasks.Cluster;
 using DataONTAP.SystemSetup.Tasks;
 using DataONTAP.SystemSetup.Tasks.SevenMode;
-using DataONTAP.SystemSetup.Tasks.StorageFile;
 using DataONTAP.SystemSetup.MVVM.Wizard;
 using log4net;
 

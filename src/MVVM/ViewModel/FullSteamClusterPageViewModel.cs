@@ -176,7 +176,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             // ClusterModeSystem.
             SaveConfigurationData();
             TaskRunner<ClusterContext> createFullSteamClusterFlow = _clusterSetupWorkflow.CreateFullSteamClusterFlow();
-            e.Cancel = !Run(createFullSteamClusterFlow, SystemSetupWizardModel.ClusterModeSystem, TitleCluster);
+            e.Cancel = !Run(createFullSteamClusterFlow, SystemSetupWizardModel.ClusterNodes, TitleCluster);
             // After a failed run, Back is enabled only when CannotQuit() returns false.
             if (e.Cancel)
             {
@@ -186,8 +186,8 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         public override void SaveConfigurationData()
         {
-            ClusterContext context = SystemSetupWizardModel.ClusterModeSystem;
-            ClusterConfig clusterConfig = SystemSetupWizardModel.ClusterModeSystem.Config;
+            ClusterContext context = SystemSetupWizardModel.ClusterNodes;
+            ClusterConfig clusterConfig = SystemSetupWizardModel.ClusterNodes.Config;
             clusterConfig.ClusterName = ClusterName;
             clusterConfig.NewPassword = Password;
             Enumerable.Range(0, NodeItems.Count).ToList().ForEach(
@@ -198,7 +198,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         public override void PopulateView()
         {
-            ClusterContext clusterContext = SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext clusterContext = SystemSetupWizardModel.ClusterNodes;
             // The base license can be entered only while the cluster has not been created yet.
             AllowLicense = !clusterContext.IsClusterCreated;
             Password = clusterContext.Config.NewPassword;

@@ -5,19 +5,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using DataONTAP.Api.Cluster.Interfaces.Cluster;
-using DataONTAP.Api.Cluster.Interfaces.Job;
-using DataONTAP.Api.Cluster.Interfaces.Net;
-using DataONTAP.Api.Cluster.Net;
-using DataONTAP.SystemSetup.Factories;
-using DataONTAP.SystemSetup.IO;
-using DataONTAP.SystemSetup.IO.FilerStorageDisk;
-using DataONTAP.SystemSetup.IO.Network;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.MVVM.Validation;
 using DataONTAP.SystemSetup.MVVM.Wizard;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.SystemSetup.Model.ClusterSetup;
 using DataONTAP.SystemSetup.Tasks;
 using DataONTAP.SystemSetup.Tasks.ClusterMode;
 using log4net;
@@ -121,7 +113,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             // Numbers only increase, even after a delete, so a new network never reuses the number
             // of one removed in this session.
             _networksCount++;
-            var network = new Network(this, _networksCount, SystemSetupWizardModel.ClusterModeSystem,
+            var network = new Network(this, _networksCount, SystemSetupWizardModel.ClusterNodes,
                 !Networks.Any(), managementPortOfOtherNetworks);
 
             Networks.Add(network);
@@ -243,7 +235,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             SaveConfigurationData();
 
             var runner = _clusterSetupWorkflow.CreateFullSteamNetworksFlow();
-            var result = Run(runner, SystemSetupWizardModel.ClusterModeSystem, TitleNetworks);
+            var result = Run(runner, SystemSetupWizardModel.ClusterNodes, TitleNetworks);
             
             if (!result)
             {
@@ -258,7 +250,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         private void SetSubnetsConfigured()
         {
-            var reconfiguredSubnets = SystemSetupWizardModel.ClusterModeSystem.Config.Subnets
+            var reconfiguredSubnets = SystemSetupWizardModel.ClusterNodes.Config.Subnets
                     .Where(subnet => Networks.Any(network => ReferenceEquals(subnet, network.Subnet)));
             foreach (var subnet in reconfiguredSubnets)
             {
@@ -270,8 +262,8 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         {
             #region Collect Infromation
 
-            var context = SystemSetupWizardModel.ClusterModeSystem;
-            var clusterConfig = SystemSetupWizardModel.ClusterModeSystem.Config;
+            var context = SystemSetupWizardModel.ClusterNodes;
+            var clusterConfig = SystemSetupWizardModel.ClusterNodes.Config;
             context.Config.DnsDomainName = DomainName;
             context.Config.DnsServers.Clear();
             context.Config.NtpServerMain = PrimaryTimeServer;
@@ -337,7 +329,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         public override void PopulateView()
         {
-            var context = SystemSetupWizardModel.ClusterModeSystem;
+            var context = SystemSetupWizardModel.ClusterNodes;
             DomainName = context.Config.DnsDomainName;
             // The secondary server is taken from the last entry, so with more than two DNS servers
             // the middle ones are not shown and are lost on the next save.
@@ -413,7 +405,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
             
 
-            var context = SystemSetupWizardModel.ClusterModeSystem;
+            var context = SystemSetupWizardModel.ClusterNodes;
             var netInterfaces = context.NetInterfaces;
             // All is used only to visit each item; every lambda returns true so the walk never
             // stops early.
@@ -446,7 +438,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         private string IsPortUsedByLifAsTheHomeNode(Network network, Pair pair)
         {
-            var context = SystemSetupWizardModel.ClusterModeSystem;
+            var context = SystemSetupWizardModel.ClusterNodes;
             var netInterfaces = context.NetInterfaces;
             // Only unchecked ports are checked; a checked port always returns null. Returns an
             // empty string when no interface matches, which the caller treats as no conflict.
@@ -554,7 +546,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             var mgmtNetwork = Networks.FirstOrDefault(network => network.IsManagement);
             if (mgmtNetwork != null && mgmtNetwork.IncludeServiceProcessor)
             {
-                var context = SystemSetupWizardModel.ClusterModeSystem;
+                var context = SystemSetupWizardModel.ClusterNodes;
                 if (context.ServiceProcessorPreConfiguredIpAddresses.IsNotNullEmptyOrDefault())
                 {
                     haveProcessorAddress = true;
@@ -661,8 +653,8 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             // The role flags are combined with OR into one SubnetType value. A network with no
             // role gets 0, which validation rejects before saving.
             network.Subnet.Type = (SubnetType)((network.IsManagement? (int)SubnetType.Management : 0) |
-                                               (network.IsData ? (int)SubnetType.Data : 0) |
-                                               (network.IsIscsi ? (int)SubnetType.Iscsi : 0));
+                                               (network.IsData ? (int)SubnetType.FileAccessOrSvmManagement : 0) |
+                                               (network.IsIscsi ? (int)SubnetType.IscsiAccess : 0));
 
             // Only valid ranges are saved, sorted by their formatted text; this is a string order,
             // so it need not be numeric address order.
@@ -703,7 +695,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         /// </summary>
         public NetPortInfo GetPort(string nodeName, string portName)
         {
-            var context = SystemSetupWizardModel.ClusterModeSystem;
+            var context = SystemSetupWizardModel.ClusterNodes;
             var node = context.Nodes.FirstOrDefault(n => n.Name == nodeName);
             if (node == null)
             {

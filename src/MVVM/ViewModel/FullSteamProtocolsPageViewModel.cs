@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.MVVM.Validation;
 using DataONTAP.SystemSetup.MVVM.Wizard;
 using DataONTAP.SystemSetup.Model;
@@ -334,7 +334,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             SaveConfigurationData();
             TaskRunner<ClusterContext> configTask = _clusterSetupWorkflow.CreateFullSteamProtocolFlow();
             // If the task run fails, the wizard stays on this page.
-            e.Cancel = !Run(configTask, SystemSetupWizardModel.ClusterModeSystem, TitleFullSteamProtocolsPage);
+            e.Cancel = !Run(configTask, SystemSetupWizardModel.ClusterNodes, TitleFullSteamProtocolsPage);
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         /// </summary>
         public override void SaveConfigurationData()
         {
-            ClusterContext context = SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext context = SystemSetupWizardModel.ClusterNodes;
 
             // WindowsAdmin Section
             context.Config.EnableCifs = EnableWindows;
@@ -393,7 +393,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         /// </summary>
         internal void RestoreValues()
         {
-            ClusterContext context = SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext context = SystemSetupWizardModel.ClusterNodes;
             
             EnableWindows = context.Config.EnableCifs;
             // When no CIFS domain has been saved, this falls back to the cluster DNS domain name.

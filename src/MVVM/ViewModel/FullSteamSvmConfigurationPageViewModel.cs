@@ -201,7 +201,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
             TaskRunner<ClusterContext> configurationWorkflow = _clusterSetupWorkflow.CreateFullSteamVirtualMachineFlow(CreateVserver);
             // A failed workflow keeps the user on this page with the configuration already saved.
-            if (!Run(configurationWorkflow, SystemSetupWizardModel.ClusterModeSystem, (string)TitleFullSteamSvmConfigurationPage))
+            if (!Run(configurationWorkflow, SystemSetupWizardModel.ClusterNodes, (string)TitleFullSteamSvmConfigurationPage))
             {
                 e.Cancel = true;
                 return;
@@ -211,7 +211,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             {
                 // Marks creation done so a later PopulateView keeps CreateVserver checked and
                 // disables the checkbox, preventing a second creation.
-                SystemSetupWizardModel.ClusterModeSystem.HasVserverBeenFullyConfigured = true;
+                SystemSetupWizardModel.ClusterNodes.HasVserverBeenFullyConfigured = true;
 
                 EnableCreateVserverCheckbox = false;
             }
@@ -228,7 +228,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         public override void SaveConfigurationData()
         {
-            ClusterContext clusterSystem = SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext clusterSystem = SystemSetupWizardModel.ClusterNodes;
 
             if (CreateVserver)
             {
@@ -254,7 +254,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         public override void PopulateView()
         {
-            ClusterContext clusterSystem = SystemSetupWizardModel.ClusterModeSystem;
+            ClusterContext clusterSystem = SystemSetupWizardModel.ClusterNodes;
 
             // True when no subnet carries the file access or SVM management role, so a saved
             // CreateVserver choice is ignored.

@@ -13,8 +13,7 @@ using DataONTAP.SystemSetup.MVVM.Validation;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.Tasks.ClusterMode;
 using DataONTAP.SystemSetup.Service;
-using DataONTAP.SystemSetup.Suites.HappyPath.PageViewModel;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using System.ComponentModel;
 
 namespace DataONTAP.SystemSetup.MVVM.ViewModel
@@ -50,7 +49,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             _dataPortsTimer = new SequentialTimer();
             ConfigurationChanged = false;
             StartTimer();
-            _defaultManagementPort = parentViewModel.SystemSetupWizardModel.ClusterModeSystem.PrimaryNode.Info.PreferredManagementPort;
+            _defaultManagementPort = parentViewModel.SystemSetupWizardModel.ClusterNodes.PrimaryNode.Info.PreferredManagementPort;
         }
 
         public Network(FullSteamNetworksPageViewModel parentViewModel, int index, ClusterContext context)
@@ -238,7 +237,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             bool portsWereChanged = false;
             var portsDown = new List<string>();
             var portsUp = new List<string>();
-            _task.Run(PageViewModel.SystemSetupWizardModel.ClusterModeSystem);
+            _task.Run(PageViewModel.SystemSetupWizardModel.ClusterNodes);
             foreach (NodePorts nodePorts in Ports)
             {
                 var allPorts = nodePorts.Node.AllPorts;

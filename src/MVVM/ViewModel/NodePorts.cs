@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DataONTAP.Api.Cluster;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.MVVM.Validation;
 using DataONTAP.SystemSetup.Service;
-using DataONTAP.SystemSetup.Utils;
 using DataONTAP.SystemSetup.Model;
 
 namespace DataONTAP.SystemSetup.MVVM.ViewModel

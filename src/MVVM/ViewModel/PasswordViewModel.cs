@@ -35,7 +35,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         public string OpenPassword
         {
             get { return _password; }
-            set { ChangeProperty(ref _password, value, "Password"); }
+            set { ChangeProperty(ref _password, value, "OpenPassword"); }
         }
 
         public bool PasswordFocused

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using DataONTAP.SystemSetup.MVVM.Framework;
-using DataONTAP.SystemSetup.Model.ClusterConfig;
+using static DataONTAP.SystemSetup.Model.ClusterConfig;
 using System.Linq;
 
 namespace DataONTAP.SystemSetup.MVVM.ViewModel

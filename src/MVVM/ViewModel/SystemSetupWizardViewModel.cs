@@ -7,7 +7,6 @@ using System.Net;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using DataONTAP.SystemSetup.Control;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.Control;
 using DataONTAP.SystemSetup.MVVM.Framework;

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataONTAP.C.Types.Aggr;
 using DataONTAP.C.Types.StorageDisk;
-using DataONTAP.SystemSetup.Common.Extensions;
-using DataONTAP.SystemSetup.Model.ClusterConfig;
+using static DataONTAP.SystemSetup.Model.ClusterConfig;
 using DataONTAP.SystemSetup.Model;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode

@@ -522,6 +522,14 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             }
         }
 
+        public IServiceProcessorApi ServiceProcessorApi
+        {
+            get
+            {
+                return new ServiceProcessorApi(this);
+            }
+        }
+
         #endregion IClusteredController Members
     }
 }

@@ -2,7 +2,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 {
     using System.Net;
 
-    using DataONTAP.SystemSetup.Logging.Ems;
+    using EmsLogLevel = DataONTAP.SystemSetup.Service.SevenMode.EmsLogLevel;
 
     using GaldaLor.Ontapi.Filer.Ems;
 

@@ -4,10 +4,7 @@ using DataONTAP.C;
 using DataONTAP.C.Types;
 using DataONTAP.C.Types.Aggr;
 using DataONTAP.C.Types.Cluster;
-using DataONTAP.C.Types.Cluster.ModelAggregate;
-using DataONTAP.C.Types.License;
 using DataONTAP.C.Types.StorageDisk;
-using DataONTAP.SystemSetup.SystemValidation;
 using GaldaLor.Ontapi.Filer.C;
 using GaldaLor.Ontapi.Filer.C.Cf810;
 

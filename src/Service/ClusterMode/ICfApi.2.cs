@@ -1,6 +1,5 @@
 using GaldaLor.Ontapi.Filer.C.Cf810;
 using log4net;
-using DataONTAP.C.Types.Cf;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using log4net;
 using GaldaLor.Ontapi;
+using ErrnoException = GaldaLor.Ontapi.ErrnoException;
 using GaldaLor.Ontapi.Filer.C.Cf810;
 using GaldaLor.Ontapi.Filer.C.System810;
 

@@ -1,9 +1,6 @@
 using log4net;
 using DataONTAP.C;
 using DataONTAP.C.Types.Cluster;
-using DataONTAP.C.Types.Cluster.ModelAggregate;
-using DataONTAP.C.Types.License;
-using Common.Util;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {
 	/// <summary>

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using log4net;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.SystemSetup.Model.ClusterConfig;
-using DataONTAP.SystemSetup.SystemValidation;
+using static DataONTAP.SystemSetup.Model.ClusterConfig;
 using DataONTAP.C.Types.Aggr;
 using DataONTAP.C.Types.StorageDisk;
 using DataONTAP.C;

@@ -62,5 +62,6 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         IFailoverGroupApi FailoverGroup { get; }
         ISisApi SisApi { get; }
         IScheduleApi ScheduleApi { get; }
+        IServiceProcessorApi ServiceProcessorApi { get; }
     }
 }

@@ -2,11 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataONTAP.C.Types;
 using DataONTAP.C.Types.StorageDisk;
-using GaldaLor.Ontapi.Filer.C.Disk820;
-using DataONTAP.C.Types.StorageDiskOption;
-using DataONTAP.C.Types.VariantSpecific;
 using DataONTAP.SystemSetup.Tasks;
-using GaldaLor.Ontapi.Filer.C.Options820;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -1,8 +1,5 @@
-using DataONTAP.C.Types.Computer;
 using log4net;
-using DataONTAP.C.Types.Ems;
-using GaldaLor.Ontapi.Filer.C.Computer840;
-using GaldaLor.Ontapi.Filer.C.Ems800;
+using EmsLogLevel = DataONTAP.SystemSetup.Service.SevenMode.EmsLogLevel;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

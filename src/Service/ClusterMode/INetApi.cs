@@ -3,8 +3,6 @@ using DataONTAP.C.Types.Net;
 using GaldaLor.Ontapi.Filer.C.Net810;
 using System.Net;
 using DataONTAP.C.Types;
-using DataONTAP.C.Types.VariantSpecific;
-using GaldaLor.Ontapi.Filer.C.Discovery840;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

@@ -1,4 +1,3 @@
-using DataONTAP.C.Security;
 using GaldaLor.Ontapi;
 using GaldaLor.Ontapi.Filer.C.Security810;
 

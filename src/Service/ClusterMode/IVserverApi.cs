@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataONTAP.C.Types.Computer;
 using DataONTAP.C.Types.Vserver;
 using GaldaLor.Ontapi.Filer.C.Vserver810;
 

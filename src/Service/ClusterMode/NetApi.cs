@@ -8,7 +8,6 @@ using log4net;
 using GaldaLor.Ontapi;
 using GaldaLor.Ontapi.Filer.C.Net810;
 using GaldaLor.Ontapi.Filer.C.System820;
-using DataONTAP.SystemSetup.Service.Constants;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {

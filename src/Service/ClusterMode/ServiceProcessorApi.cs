@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using DataONTAP.Api.Cluster;
 using DataONTAP.Api.Cluster.ServiceProcessor;
-using DataONTAP.Host;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode {
 	public class ServiceProcessorApi : IServiceProcessorApi {

@@ -1,5 +1,4 @@
 using System;
-using DataONTAP.SystemSetup.C.Types.Cifs;
 using DataONTAP.SystemSetup.Service.SevenMode.ConfigFile;
 using GaldaLor.Ontapi.Filer.Cifs733;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DataONTAP.SystemSetup.Service.Exceptions;
 using DataONTAP.Types.Disk;
 
 using GaldaLor.Ontapi;

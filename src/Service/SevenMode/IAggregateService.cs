@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GaldaLor.Ontapi.Filer.Aggregate731;
 using DataONTAP.Types.Aggr;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

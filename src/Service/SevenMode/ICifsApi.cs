@@ -1,9 +1,5 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.Addomain;
 using GaldaLor.Ontapi.Filer.Cifs733;
-using DataONTAP.Security;
-using GaldaLor.Ontapi.Filer.Io;
-using GaldaLor.Ontapi.Filer.Workgroup504;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,14 +1,8 @@
 using System.Collections.Generic;
-using DataONTAP.Adapters.Disk700;
 using DataONTAP.SystemSetup.Tasks;
-using DataONTAP.Types.Common;
 using DataONTAP.Types.Disk;
-using DataONTAP.Types.Exceptions;
-using GaldaLor.Ontapi.Filer.C.CfOpCtlr;
-using GaldaLor.Ontapi.Filer.Disk801;
 using log4net;
 using System.Net.Mail;
-using DataONTAP.Adapters.Disk800;
 using DataONTAP.Types.System;
 using GaldaLor.Ontapi.Filer.Disk;
 

@@ -1,8 +1,5 @@
 using GaldaLor.Ontapi;
 using log4net;
-using DataONTAP.Types.Ems;
-using GaldaLor.Ontapi.Filer.C.Computer820;
-using GaldaLor.Ontapi.Filer.C.Ems800;
 
 // ReSharper disable once CheckNamespace
 namespace DataONTAP.SystemSetup.Service.SevenMode

@@ -1,6 +1,3 @@
-using GaldaLor.Ontapi.Filer.C.CfControlDiag800;
-using GaldaLor.Ontapi.Filer.C.CfControlStatus830;
-using GaldaLor.Ontapi.Filer.C.CfOpCtlr;
 
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

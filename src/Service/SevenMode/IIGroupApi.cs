@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GaldaLor.Ontapi.Filer.C.Igroup710;
 using DataONTAP.Types.Lun;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

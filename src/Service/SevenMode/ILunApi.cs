@@ -1,7 +1,5 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Lun800;
 using System.Collections.Generic;
-using GaldaLor.Ontapi.Filer.C.Lun810;
 using DataONTAP.Types.Lun;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

@@ -1,12 +1,8 @@
 using GaldaLor.Ontapi;
 using GaldaLor.Ontapi.Filer.Net802;
-using GaldaLor.Ontapi.Filer.C.Net810;
 using log4net;
 using DataONTAP.Types.Net;
 using System.Collections.Generic;
-using DataONTAP.C.Types.Net;
-using GaldaLor.Ontapi.Filer.C.Net1150;
-using NetmaskUtils;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Nfs800;
-using GaldaLor.Ontapi.Filer.Nfs800;
 using DataONTAP.SystemSetup.Service.SevenMode.ConfigFile;
 using DataONTAP.SystemSetup.Service.SevenMode;
 

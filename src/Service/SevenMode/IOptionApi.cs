@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Options800;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,6 +1,4 @@
-using DataONTAP.Security;
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Qtree800;
 
 // ReSharper disable once CheckNamespace
 

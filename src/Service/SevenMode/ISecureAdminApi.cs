@@ -1,5 +1,4 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.SecureAdmin800;
 using log4net;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

@@ -1,5 +1,4 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Sis800;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,5 +1,4 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Options800;
 using GaldaLor.Ontapi.Filer.System801;
 using DataONTAP.Types.System;
 

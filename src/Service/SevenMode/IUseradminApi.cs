@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GaldaLor.Ontapi.Filer.C.Useradmin802;
-using GaldaLor.Ontapi.Filer.C.Useradmin820;
 using DataONTAP.Types.Useradmin;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

@@ -1,7 +1,4 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.VfilerSetup700;
-using GaldaLor.Ontapi.Filer.C.VfilerStatus710;
-using GaldaLor.Ontapi.Filer.C.VfilerTools710;
 using DataONTAP.Types.Vfiler;
 
 // ReSharper disable once CheckNamespace

@@ -1,8 +1,5 @@
 using log4net;
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.C.Volume800;
-using GaldaLor.Ontapi.Filer.C.Volume801;
-using GaldaLor.Ontapi.Filer.C.Volume810;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

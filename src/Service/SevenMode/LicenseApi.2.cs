@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using DataONTAP.C.Types;
-using DataONTAP.C.Types.License;
-using GaldaLor.Ontapi.Filer.C.License800;
 using log4net;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

@@ -1,6 +1,4 @@
-using DataONTAP.Types.QTrees;
 using DataONTAP.SystemSetup.Model;
-using GaldaLor.Ontapi.Filer.Qtree60;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using GaldaLor.Ontapi.ErrnoException;
-using GaldaLor.Ontapi.File;
 using DataONTAP.SystemSetup.Model;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode

@@ -1,5 +1,4 @@
 using GaldaLor.Ontapi;
-using GaldaLor.Ontapi.Filer.Security53;
 
 namespace DataONTAP.SystemSetup.Service.SevenMode
 {

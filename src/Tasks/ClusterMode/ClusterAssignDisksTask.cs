@@ -46,7 +46,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         /// <returns>the task results</returns>
         public TaskResult Run(ClusterContext context)
         {
-            if (context.Config.PoolOptions == ClusterConfig.StorageProvisioningOptions.NotRequired)
+            if (context.Config.PoolOptions == ClusterConfig.StorageProvisioningOptions.None)
             {
                 _log.InfoFormat("No storage provisioning specified, skipping disk assignment");
                 return TaskResult.Success();
@@ -219,7 +219,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 
         public TaskEstimate GetTaskEstimate(ClusterContext context)
         {
-            if (context.Config.PoolOptions == ClusterConfig.StorageProvisioningOptions.NotRequired)
+            if (context.Config.PoolOptions == ClusterConfig.StorageProvisioningOptions.None)
             {
                 return TaskEstimate.NotRequiredEstimate();
             }

@@ -58,7 +58,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             {
                 // The test message is sent at most once per context, so rerunning the step after a
                 // later failure does not send another.
-                if (context.AutoSupportTestState == AutoSupportTestState.NotInitiated)
+                if (context.AutoSupportTestState == AutoSupportTestState.None)
                 {
                     _log.InfoFormat("Send test message to test autosupport connection");
                     context.Service.Autosupport.SendTestMessage(context.PrimaryNode.Name);
@@ -75,7 +75,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 
 
         // Status is not reported for this task
-        public event Task.StatusUpdateHandler StatusUpdated=(a,b)=>{};
+        public event StatusUpdateHandler StatusUpdated=(a,b)=>{};
 
         // Cancel unsupported
         public void Cancel()

@@ -64,7 +64,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             return TaskResult.Success();
         }
 
-        public event Task.StatusUpdateHandler StatusUpdated = (a, b) => { };
+        public event StatusUpdateHandler StatusUpdated = (a, b) => { };
 
         // Cancel unsupported
         public void Cancel()

@@ -4,9 +4,8 @@ using System.Linq;
 using DataONTAP.Api;
 using DataONTAP.Api.Cluster;
 using DataONTAP.Api.Cluster.Net;
-using DataONTAP.SystemSetup.Log;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.SystemSetup.Tasks.Task;
 using DataONTAP.SystemSetup.MVVM.View;
 using log4net;
 using ClusterIpRange = DataONTAP.Api.Cluster.IpRange;
@@ -15,7 +14,7 @@ using ModelIpRange = DataONTAP.SystemSetup.Model.IpRange;
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 {
     [Task.Id(typeof(FullSteamClusterPageView), typeof(ClusterCreateBroadcastDomainsTask))]
-    internal class ClusterCreateBroadcastDomainsTask : Task.Task, ITask<ClusterContext>
+    internal class ClusterCreateBroadcastDomainsTask : Task, ITask<ClusterContext>
     {
         private static readonly StringResource TaskDescription = "Configuring cluster broadcast domains";
         private static readonly StringResource InvalidGateway = "Invalid Gateway ({0}) for subnet {1}.";

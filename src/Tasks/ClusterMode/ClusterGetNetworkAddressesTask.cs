@@ -5,7 +5,7 @@ using System;
 using System.Net;
 using System.Reflection;
 using System.Collections.Generic;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.View;
 

@@ -7,7 +7,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     using System.Collections.Generic;
     using System.Reflection;
 
-    using DataONTAP.Api.Cluster.Net;
+    using DataONTAP.C.Types.Net;
     using DataONTAP.SystemSetup.Model;
     using DataONTAP.SystemSetup.MVVM.View;
     using DataONTAP.SystemSetup.Tasks;

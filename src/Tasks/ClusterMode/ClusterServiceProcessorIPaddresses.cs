@@ -1,5 +1,4 @@
 using System.Reflection;
-using DataONTAP.SystemSetup.Helpers;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.View;
 using log4net;

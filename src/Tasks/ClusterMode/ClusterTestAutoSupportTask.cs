@@ -22,7 +22,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
          {
             _log.InfoFormat("No need to test connection - it's disabled");
          }
-         else if (context.AutoSupportTestState == ClusterContext.AutoSupportTestStates.NotInProgress)
+         else if (context.AutoSupportTestState == Service.ClusterMode.AutoSupportTestState.None)
          {
             _log.InfoFormat("Autosupport connection testing is not initiated, the state is '{0}'", context.AutoSupportTestState);
          }

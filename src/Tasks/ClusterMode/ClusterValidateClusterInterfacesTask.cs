@@ -3,7 +3,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     using System;
     using System.Linq;
     using DataONTAP.Api;
-    using DataONTAP.Api.Cluster.Net;
+    using DataONTAP.C.Types.Net;
     using DataONTAP.SystemSetup.MVVM.View;
     using DataONTAP.SystemSetup.Model;
     using log4net;

@@ -5,7 +5,6 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.C.Errors;
 using DataONTAP.C.Types.Net;
 
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode

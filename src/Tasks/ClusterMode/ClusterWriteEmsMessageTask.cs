@@ -140,7 +140,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     {
         protected override void FormatMessage(ClusterNodeContext controller)
         {
-            Message = DataONTAP.SystemSetup.Tasks.ResourceStrings.CompletedAutoSupport();
+            Message = DataONTAP.SystemSetup.ResourceStrings.CompletedAutoSupport();
             EventId = SystemSetupEmsEvents.AutoSupportConfigComplete;
             Category = "Status";
         }
@@ -151,7 +151,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     {
         protected override void FormatMessage(ClusterNodeContext controller)
         {
-            Message = DataONTAP.SystemSetup.Tasks.ResourceStrings.CompletedNetworkConfiguration();
+            Message = DataONTAP.SystemSetup.ResourceStrings.CompletedNetworkConfiguration();
             EventId = SystemSetupEmsEvents.NetworkConfigComplete;
             Category = "Status";
         }
@@ -163,7 +163,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         protected override void FormatMessage(ClusterNodeContext clusterContext)
         {
             // Reads the config through _context, which is only set during Run.
-            Message = DataONTAP.SystemSetup.Tasks.ResourceStrings.CompletedStorageConfiguration(_context.Config.PoolOptions);
+            Message = DataONTAP.SystemSetup.ResourceStrings.CompletedStorageConfiguration(_context.Config.PoolOptions);
             EventId = SystemSetupEmsEvents.StorageConfigComplete;
             Category = "Status";
         }
@@ -175,7 +175,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     {
         protected override void FormatMessage(ClusterNodeContext controller)
         {
-            Message = DataONTAP.SystemSetup.Tasks.ResourceStrings.CompletedDataNetwork();
+            Message = DataONTAP.SystemSetup.ResourceStrings.CompletedDataNetwork();
             EventId = SystemSetupEmsEvents.DataNetworkConfigComplete;
             Category = "Status";
         }
@@ -188,7 +188,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         protected override void FormatMessage(ClusterNodeContext controller)
         {
             System.Text.StringBuilder protocolsString = new System.Text.StringBuilder();
-            protocolsString.Append(DataONTAP.SystemSetup.Tasks.ResourceStrings.CompletedProtocolsConfiguration());
+            protocolsString.Append(DataONTAP.SystemSetup.ResourceStrings.CompletedProtocolsConfiguration());
 
             System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
             if (_context.Config.EnableCifs) { list.Add("CIFS"); }
@@ -209,7 +209,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     {
         protected override void FormatMessage(ClusterNodeContext controller)
         {
-            Message = DataONTAP.SystemSetup.Tasks.ResourceStrings.CompletedConfiguration();
+            Message = DataONTAP.SystemSetup.ResourceStrings.CompletedConfiguration();
             EventId = SystemSetupEmsEvents.ConfigurationComplete;
             Category = "Status";
 

@@ -1,9 +1,8 @@
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 {
-    using DataONTAP.Api.Cluster.Net;
+    using DataONTAP.C.Types.Net;
     using DataONTAP.SystemSetup.MVVM.View;
     using DataONTAP.SystemSetup.Model;
-    using DataONTAP.SystemSetup.Validation;
     using log4net;
     using System;
     using System.Collections.Generic;

@@ -1,8 +1,8 @@
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 {
     using System.Collections.Generic;
-    using DataONTAP.Api.Cluster.Errdef;
-    using DataONTAP.Api.Cluster.Net;
+    using GaldaLor.Ontapi.ErrnoException;
+    using DataONTAP.C.Types.Net;
     using DataONTAP.SystemSetup.MVVM.View;
     using DataONTAP.SystemSetup.Model;
     using log4net;
@@ -76,7 +76,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             {
                 node.Service.Net.DeleteLif(vserver, lif);
             }
-            catch (EOBJECTNOTFOUND_EXCEPTION)
+            catch (EOBJECTNOTFOUND)
             {
                 _log.DebugFormat("LIF {0} may have already been deleted", lif);
             }

@@ -1,4 +1,4 @@
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.MVVM.View;
 using DataONTAP.SystemSetup.Model;
 using log4net;

@@ -3,9 +3,8 @@ using System.Linq;
 using DataONTAP.SystemSetup.Model;
 using System.Net;
 using DataONTAP.SystemSetup.MVVM.View;
-using DataONTAP.SystemSetup.Helpers;
 using log4net;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 {

@@ -1,9 +1,8 @@
 using DataONTAP.Api.Cluster;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.View;
 using DataONTAP.SystemSetup.Tasks;
-using DataONTAP.Common.Extensions;
 
 using log4net;
 

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using log4net;
 using DataONTAP.SystemSetup.MVVM.View;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 {
@@ -66,7 +66,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             _log.InfoFormat("Creating SVM Data/Management LIF {0} on port {1}:{2} with address {3} ({4})",
                 interfaceName, nodeName, homePort, address, netmask);
             return PingTaskUtils.CreateDataLif(context, "Data/Management", vserverName, nodeName,
-                homePort, interfaceName, address, netmask);
+                homePort, interfaceName, address, netmask, false);
         }
 
         public event StatusUpdateHandler StatusUpdated;

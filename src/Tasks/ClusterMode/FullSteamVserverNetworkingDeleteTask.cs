@@ -50,7 +50,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             {
                 context.PrimaryNode.Service.Net.DeleteLif(vServerName, lifName);
             }
-            catch (Errdef.EOBJECTNOTFOUND_EXCEPTION e)
+            catch (GaldaLor.Ontapi.ErrnoException.EOBJECTNOTFOUND e)
             {
                 _log.Error("The LIF has already been deleted for reconfiguration", e);
             }

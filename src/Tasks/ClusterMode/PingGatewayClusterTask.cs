@@ -1,6 +1,6 @@
 using System.Linq;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.MVVM.View;
 
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode

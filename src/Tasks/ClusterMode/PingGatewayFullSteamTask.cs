@@ -1,8 +1,7 @@
 using System;
 using System.Linq;
-using DataONTAP.SystemSetup.Helpers;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.MVVM.View;
 
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode

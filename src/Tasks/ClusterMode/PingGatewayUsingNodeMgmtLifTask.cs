@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using DataONTAP.SystemSetup.Model;
-using DataONTAP.Api.Cluster.Net;
-using DataONTAP.Api.Types;
+using DataONTAP.C.Types.Net;
 using log4net;
-using DataONTAP.SystemSetup.Helpers;
 
 namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 {

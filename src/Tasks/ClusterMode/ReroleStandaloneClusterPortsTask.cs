@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using log4net;
-using DataONTAP.Api.Cluster.Net;
+using DataONTAP.C.Types.Net;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.View;
 

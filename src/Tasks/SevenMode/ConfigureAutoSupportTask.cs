@@ -1,4 +1,3 @@
-using DataONTAP.C.Types.Auto;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.View;
 using System.Reflection;

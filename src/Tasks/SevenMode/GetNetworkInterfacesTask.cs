@@ -1,7 +1,7 @@
 #region
 
 using System.Collections.Generic;
-using DataONTAP.C.Types.Net;
+using DataONTAP.SystemSetup.Service;
 using DataONTAP.SystemSetup.MVVM.View;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.UI;
@@ -31,7 +31,7 @@ namespace DataONTAP.SystemSetup.Tasks.SevenMode
         /// </summary>
         public override TaskResult Run(ControllerContext context)
         {
-            IList<SimpleNetInterface> simpleInterfaces = context.Service.Net.GetSimpleInterfaces();
+            IList<SimpleInterface> simpleInterfaces = context.Service.Net.GetSimpleInterfaces();
             context.Info.Interfaces = simpleInterfaces;
             return TaskResult.Success();
         }

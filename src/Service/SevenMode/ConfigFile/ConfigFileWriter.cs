@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Text;
-using DataONTAP.C.API;
-using DataONTAP.SystemSetup.Service.SharedModels;
 using log4net;
 using GaldaLor.Ontapi;
 using GaldaLor.Ontapi.ErrnoException;

@@ -7,15 +7,27 @@ namespace DataONTAP.SystemSetup.Service
 	/// Parses a controller version text. Major, Minor and Release are re-parsed from AsShortString
 	/// on every read.
 	/// </summary>
-	public class NetappVersion
+	public class GaldalorVersion
 	{
 		private const string NETAPP_RELEASE = "NetApp Release ";
 		private const string DATA_ONTAP_RELEASE = "Data ONTAP Release ";
 		private const string ROLLINGROCK = "rollingrock";
 		private readonly string _versionText;
+
+		/// <summary>
+		/// The releases the callers test against, oldest first: each later marker is a later
+		/// release.
+		/// </summary>
+		public static readonly GaldalorVersion Rr0 = new GaldalorVersion("8.1.0");
+		public static readonly GaldalorVersion Sn0 = new GaldalorVersion("8.2.0");
+		public static readonly GaldalorVersion Sn1 = new GaldalorVersion("8.2.1");
+		public static readonly GaldalorVersion Sn2 = new GaldalorVersion("8.2.2");
+		public static readonly GaldalorVersion Fs0 = new GaldalorVersion("8.3.0");
+		public static readonly GaldalorVersion Fs1 = new GaldalorVersion("8.3.1");
+		public static readonly GaldalorVersion Lb0 = new GaldalorVersion("9.0.0");
         private readonly Regex _versionRegex = new Regex(@"(?<major>\d+)\.(?<minor>\d+)(\.(?<release>\d+))?(?:\.(?<build>\d+))?(?<info>\S*)");
 
-		public NetappVersion( string versionText )
+		public GaldalorVersion( string versionText )
 		{
 			_versionText = versionText;
 		}
@@ -90,6 +102,40 @@ namespace DataONTAP.SystemSetup.Service
 		public override string ToString()
 		{
 			return _versionText;
+		}
+
+		/// <summary>
+		/// Orders by major, minor and release number; a null version comes before any version.
+		/// </summary>
+		private static int Compare(GaldalorVersion a, GaldalorVersion b)
+		{
+			if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+				return (ReferenceEquals(a, null) ? 0 : 1) - (ReferenceEquals(b, null) ? 0 : 1);
+			if (a.Major != b.Major)
+				return a.Major.CompareTo(b.Major);
+			if (a.Minor != b.Minor)
+				return a.Minor.CompareTo(b.Minor);
+			return a.Release.CompareTo(b.Release);
+		}
+
+		public static bool operator <(GaldalorVersion a, GaldalorVersion b)
+		{
+			return Compare(a, b) < 0;
+		}
+
+		public static bool operator >(GaldalorVersion a, GaldalorVersion b)
+		{
+			return Compare(a, b) > 0;
+		}
+
+		public static bool operator <=(GaldalorVersion a, GaldalorVersion b)
+		{
+			return Compare(a, b) <= 0;
+		}
+
+		public static bool operator >=(GaldalorVersion a, GaldalorVersion b)
+		{
+			return Compare(a, b) >= 0;
 		}
 	}
 }

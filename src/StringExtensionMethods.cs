@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+
+namespace DataONTAP.SystemSetup
+{
+    public static class StringExtensionMethods
+    {
+        public static bool IsNullorWhitespace(this string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
+        /// <summary>
+        /// Parses an IPv4 or IPv6 address; throws FormatException on other text.
+        /// </summary>
+        public static IPAddress ToIPAddress(this string value)
+        {
+            return IPAddress.Parse(value);
+        }
+
+        /// <summary>
+        /// Joins the items' texts with the separator, e.g. a, b with ", " gives "a, b".
+        /// </summary>
+        public static string StringJoin<T>(this IEnumerable<T> values, string separator)
+        {
+            return string.Join(separator, values.Select(value => (object)value == null ? string.Empty : value.ToString()).ToArray());
+        }
+    }
+}
