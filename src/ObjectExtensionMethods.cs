@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 
 namespace DataONTAP.SystemSetup
 {
@@ -24,7 +23,10 @@ namespace DataONTAP.SystemSetup
             {
                 return !collection.GetEnumerator().MoveNext();
             }
-            return EqualityComparer<T>.Default.Equals(value, default(T));
+            // Callers often pass boxed values (T is object), so the default is that of the value's
+            // own type.
+            var type = value.GetType();
+            return type.IsValueType && value.Equals(System.Activator.CreateInstance(type));
         }
 
         public static bool IsNotNullEmptyOrDefault<T>(this T value)

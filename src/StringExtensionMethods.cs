@@ -12,11 +12,21 @@ namespace DataONTAP.SystemSetup
         }
 
         /// <summary>
-        /// Parses an IPv4 or IPv6 address; throws FormatException on other text.
+        /// Parses an IPv4 or IPv6 address; null for null or other text.
         /// </summary>
         public static IPAddress ToIPAddress(this string value)
         {
-            return IPAddress.Parse(value);
+            IPAddress address;
+            return IPAddress.TryParse(value, out address) ? address : null;
+        }
+
+        /// <summary>
+        /// Parses a whole number; 0 for null or other text.
+        /// </summary>
+        public static ulong ToUInt64(this string value)
+        {
+            ulong number;
+            return ulong.TryParse(value, out number) ? number : 0;
         }
 
         /// <summary>

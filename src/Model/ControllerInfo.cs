@@ -107,7 +107,11 @@ namespace DataONTAP.SystemSetup.Model
         public string PreferredManagementPort { get; set; }
         public bool LifForceSubnetAssociation { get; set; }
         public bool NeedNodeMgmtRoutes { get; set; }
-        public ulong MaximumAggregateSize { get; set; }
+        /// <summary>
+        /// The largest aggregate the disk layout plans for. Nothing asks the controller for it, so
+        /// it starts at the program's largest aggregate capacity; at zero no layout could be planned.
+        /// </summary>
+        public ulong MaximumAggregateSize { get; set; } = Helpers.MaxAggrCapacity;
         public long MaxFlashPoolCapacity { get; set; }
 
         internal static bool IsEntryLevel(string model)

@@ -129,8 +129,8 @@ namespace DataONTAP.SystemSetup.Service {
             };
 
 
-            // A controller without a name is treated as factory fresh.
-            info.IsFactoryFresh = string.IsNullOrEmpty(info.Name);
+            // A node that is in no cluster yet is treated as factory fresh.
+            info.IsFactoryFresh = string.IsNullOrEmpty(info.ClusterName);
             info.IsClustered = true;
 
             return info;

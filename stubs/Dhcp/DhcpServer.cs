@@ -94,6 +94,8 @@ namespace WinDHCP.Library
             var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             try
             {
+                // Another program serving on port 67 makes Start fail instead of sharing the port.
+                socket.ExclusiveAddressUse = true;
                 socket.EnableBroadcast = true;
                 socket.Bind(new IPEndPoint(_serverAddress, ServerPort));
             }

@@ -94,6 +94,11 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         public int SsdUnknownCount { get; set; }
 
+        public bool HasSSds
+        {
+            get { return SsdParityCount + SsdDataCount + SsdSpareCount + SsdUnassignedCount + SsdUnknownCount > 0; }
+        }
+
         /// <summary>
         /// Spares left over after the planned aggregates take their HDDs, for example 10 to assign
         /// plus 2 spares minus 8 in aggregates gives 4. The result can be negative if the

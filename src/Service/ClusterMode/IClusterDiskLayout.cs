@@ -52,6 +52,8 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode {
         int HddUnknownCount { get; }
         /// <summary>Count of disks that aren't already assigned to this node when managed by software.</summary>
         int SsdUnknownCount { get; }
+        /// <summary>True when any SSD count is above zero.</summary>
+        bool HasSSds { get; }
 
         /// <summary>
         /// True for a minimal layout rather than a full one.

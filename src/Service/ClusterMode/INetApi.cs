@@ -22,7 +22,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         bool PingHost(string address);
         bool PingHost(string interfaceOwner, string interfaceName, string address, int @try);
         GaldaLor.Ontapi.Filer.C.System820.SystemGetVersionResult GetVersion();
-        void NetPortModify(string node, string port, int mtu, string role);
+        void NetPortModify(string node, string port, int mtu, string role, string ipspace = null);
 
         /// <summary>
         /// Two-node switchless clusters join their nodes directly without a cluster switch.
@@ -43,7 +43,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         void UpdateDefaultGateway(string vServer, string routingGroupName, IPAddress gatewayAddress);
 
         NetInterfaceInfo CreateNodeManagementLif(string vserver, string homeNode, string interfaceName, string homePort, IPAddress address,
-            IPAddress netmask);
+            IPAddress netmask, bool forceSubnetAssociation = false);
         /// <summary>
         /// Changes the home placement and addressing of an existing interface.
         /// </summary>
@@ -66,10 +66,10 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// methods.
         /// </summary>
         NetInterfaceInfo CreateDataLif(string vserver, string homeNode, string homePort, string interfaceName, IPAddress ipAddress,
-            IPAddress netmask);
+            IPAddress netmask, bool forceSubnetAssociation = false);
 
         NetInterfaceInfo CreateIscsiLif(string vserver, string homeNode, string homePort, string interfaceName,
-            IPAddress ipAddress, IPAddress netmask);
+            IPAddress ipAddress, IPAddress netmask, bool forceSubnetAssociation = false);
 
         IList<NetDeviceDiscoveryInfo> GetDiscoveredDevices();
 

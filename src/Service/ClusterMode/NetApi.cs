@@ -85,6 +85,15 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             _controller = controller;
         }
 
+        /// <summary>
+        /// The network an address lies in, written as the controller writes a subnet: "network/prefixlength".
+        /// </summary>
+        public static string MakeIpAndMask(IPAddress address, IPAddress netmask)
+        {
+            var prefixLength = netmask.GetAddressBytes().Sum(b => Convert.ToString(b, 2).Count(c => c == '1'));
+            return string.Format("{0}/{1}", WinDHCP.Library.IPAddressUtils.GetNetworkAddress(address, netmask), prefixLength);
+        }
+
         public virtual SystemGetVersionResult GetVersion()
         {
             SystemGetVersion call = new SystemGetVersion();
@@ -144,7 +153,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         }
 
         public NetInterfaceInfo CreateNodeManagementLif(string vserver, string homeNode,
-            string interfaceName, string homePort, IPAddress address, IPAddress netmask)
+            string interfaceName, string homePort, IPAddress address, IPAddress netmask, bool forceSubnetAssociation = false)
         {
             var call = new NetInterfaceCreate
                        	{
@@ -156,6 +165,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                        		Address = address.ToString(),
                        		Netmask = netmask.ToString(),
                        		AdministrativeStatus = "up",
+                       		ForceSubnetAssociation = forceSubnetAssociation,
                        		ReturnRecord = true
                        	};
             NetInterfaceCreateResult result = _controller.Invoke(call, TimeSpan.FromSeconds(30));
@@ -270,7 +280,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// <summary>
         /// Modifies the MTU and role of a port on the specified node.
         /// </summary>
-        public virtual void NetPortModify(string node, string port, int mtu, string role)
+        public virtual void NetPortModify(string node, string port, int mtu, string role, string ipspace = null)
         {
             var call = new NetPortModify
                        {
@@ -278,6 +288,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                            Port = port,
                            Role = role,
                            Node = node,
+                           Ipspace = ipspace,
                        };
             _controller.Invoke(call);
         }
@@ -494,7 +505,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         }
 
         public virtual NetInterfaceInfo CreateDataLif(string vserver, string homeNode, 
-            string homePort, string interfaceName, IPAddress ipAddress, IPAddress netmask)
+            string homePort, string interfaceName, IPAddress ipAddress, IPAddress netmask, bool forceSubnetAssociation = false)
         {
             var call = new NetInterfaceCreate
                        {
@@ -507,6 +518,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                            Netmask = netmask.ToString(),
                            AdministrativeStatus = "up",
                            FirewallPolicy = "mgmt",
+                           ForceSubnetAssociation = forceSubnetAssociation,
                            ReturnRecord = true
                        };
 
@@ -515,7 +527,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         }
 
         public virtual NetInterfaceInfo CreateIscsiLif(string vserver, string homeNode, string homePort, 
-            string interfaceName, IPAddress ipAddress, IPAddress netmask)
+            string interfaceName, IPAddress ipAddress, IPAddress netmask, bool forceSubnetAssociation = false)
         {
             var call = new NetInterfaceCreate
             {
@@ -529,6 +541,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 AdministrativeStatus = "up",
                 DataProtocols = new string[1] {"iscsi"},
 				FailoverPolicy = FailoverPolicyDisabled,
+                ForceSubnetAssociation = forceSubnetAssociation,
                 ReturnRecord = true
             };
 

@@ -136,7 +136,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 
             // select biggest three from them
             // but if we need less, we will get garbage, empty elements in the list, which is just what we want
-            aggretgates = Enumerable.Reverse(aggretgates.ToArray()).Take(3).ToList();
+            aggretgates = aggretgates.ToArray().Reverse().Take(3).ToList();
 
             // Entries padded in as empty have a null Name, which string.Join shows as empty.
             _log.InfoFormat("We select 3 (largest) aggregates: {0}", string.Join(", ", aggretgates.Select(ns => ns.Name).ToArray()));

@@ -1,5 +1,5 @@
 // Stands in for the controller client library's cluster-mode security login, licence (v2) and
-// AutoSupport calls and records (the ONTAPI client, not available here).
+// AutoSupport calls and records (GaldaLor.Ontapi, not available here).
 using System;
 using GaldaLor.Ontapi;
 using DataONTAP.C.Types.LicenseV2;

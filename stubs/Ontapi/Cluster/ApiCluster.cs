@@ -1,5 +1,5 @@
 // Stands in for the later generation of the controller client library's cluster-mode records and calls
-// (the ONTAPI client's DataONTAP.Api.Cluster types, not available here): service processor, disks with
+// (its DataONTAP.Api.Cluster types, not available here): service processor, disks with
 // their paths, aggregates.
 using System;
 using GaldaLor.Ontapi;

@@ -1,5 +1,5 @@
 // Stands in for the controller client library's cluster-mode cluster identity, node, system-cli, CF/HA
-// and clock calls and records (the ONTAPI client, not available here).
+// and clock calls and records (GaldaLor.Ontapi, not available here).
 using System;
 using GaldaLor.Ontapi;
 using DataONTAP.C.Types.Cluster;

@@ -1,5 +1,5 @@
-// Stands in for the controller client library's cluster-mode network calls and records (the ONTAPI
-// client, not available here): ports, interfaces (LIFs), routes, DNS, cluster ping, version.
+// Stands in for the controller client library's cluster-mode network calls and records (GaldaLor.Ontapi,
+// not available here): ports, interfaces (LIFs), routes, DNS, cluster ping, version.
 using GaldaLor.Ontapi;
 using DataONTAP.C.Types.Net;
 
@@ -72,6 +72,7 @@ namespace GaldaLor.Ontapi.Filer.C.Net810
         public string Port { get; set; }
         public string Role { get; set; }
         public int? Mtu { get; set; }
+        public string Ipspace { get; set; }
     }
     public class NetPortModifyResult : ApiResult { }
 
@@ -94,6 +95,7 @@ namespace GaldaLor.Ontapi.Filer.C.Net810
         public string RoutingGroupName { get; set; }
         public string[] DataProtocols { get; set; }
         public bool? IsIpv4LinkLocal { get; set; }
+        public bool? ForceSubnetAssociation { get; set; }
         public bool? ReturnRecord { get; set; }
     }
     public class NetInterfaceCreateResult : ApiResult

@@ -1,5 +1,5 @@
-// Stands in for the controller client library's cluster-mode disk and aggregate calls and records (the
-// ONTAPI client, not available here).
+// Stands in for the controller client library's cluster-mode disk and aggregate calls and records (GaldaLor.Ontapi,
+// not available here).
 using GaldaLor.Ontapi;
 using DataONTAP.C.Types.Aggr;
 using DataONTAP.C.Types.StorageDisk;

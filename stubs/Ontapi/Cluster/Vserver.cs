@@ -1,5 +1,5 @@
 // Stands in for the controller client library's cluster-mode vserver, volume, qtree, export policy, NFS,
-// CIFS, iSCSI, dedup (sis) and job schedule calls and records (the ONTAPI client, not available here).
+// CIFS, iSCSI, dedup (sis) and job schedule calls and records (GaldaLor.Ontapi, not available here).
 using GaldaLor.Ontapi;
 using DataONTAP.C.Types.Vserver;
 using DataONTAP.C.Types.Volume;

@@ -1,4 +1,4 @@
-// Stands in for the controller client library's request base (the ONTAPI client, not available here):
+// Stands in for the controller client library's request base (GaldaLor.Ontapi, not available here):
 // a request object is handed to the simulated controller at the connection's host.
 using System.Xml.Serialization;
 using Stubs.Simulator;

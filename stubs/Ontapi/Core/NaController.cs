@@ -1,4 +1,4 @@
-// Stands in for the controller client library's connection types (the ONTAPI client, not available here).
+// Stands in for the controller client library's connection types (GaldaLor.Ontapi, not available here).
 using DataONTAP.Api.Ontapi;
 
 namespace GaldaLor.Ontapi

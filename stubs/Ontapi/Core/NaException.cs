@@ -1,4 +1,4 @@
-// Stands in for the controller client library's exceptions (the ONTAPI client, not available here).
+// Stands in for the controller client library's exceptions (GaldaLor.Ontapi, not available here).
 using System;
 
 namespace GaldaLor.Ontapi

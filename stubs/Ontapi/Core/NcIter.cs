@@ -1,5 +1,5 @@
-// Stands in for the shape shared by the controller client library's cluster "get-iter" calls (the ONTAPI
-// client, not available here): query by example, paging tag, page size; answer with one page.
+// Stands in for the shape shared by the controller client library's cluster "get-iter" calls (GaldaLor.Ontapi,
+// not available here): query by example, paging tag, page size; answer with one page.
 namespace GaldaLor.Ontapi
 {
     public abstract class NcGetIter<TItem, TResult> : NaApi<TResult>

@@ -1,4 +1,4 @@
-// Stands in for the controller client library's field attributes (the ONTAPI client, not available here):
+// Stands in for the controller client library's field attributes (GaldaLor.Ontapi, not available here):
 // they mark the fields a call requires and the ranges of its numbers.
 using System;
 

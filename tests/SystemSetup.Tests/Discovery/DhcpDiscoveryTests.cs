@@ -111,6 +111,32 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
             }
         }
 
+        [Fact]
+        public void APortAlreadyTakenIsReportedAsUnableToServeDhcp()
+        {
+            var page = new RecordingDiscoveryPage { SelectedInterface = new LoopbackCard(CardAddress, "255.255.255.0") };
+            var server = new DhcpServer();
+            var viewModel = new ControllerDiscoveryViewModel(new SystemSetupWizardModel(), page, server,
+                new ControllerDiscoveryService(MultipleDiscoveryEngine.HttpAndSnmpDiscoveryEngine(), new SilentNetwork()));
+            using (new UdpClient(new IPEndPoint(IPAddress.Parse(CardAddress), 67)))
+            {
+                try
+                {
+                    viewModel.ConfigureAndStartDhcpServer();
+                    for (int i = 0; i < 50 && page.Errors.Count == 0; i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                    Assert.False(server.IsRunning);
+                    Assert.StartsWith("System Setup is unable to serve DHCP addresses. Details: ", page.Errors.Single());
+                }
+                finally
+                {
+                    viewModel.StopDiscovery();
+                }
+            }
+        }
+
         /// <summary>A DHCP message relayed for the client (RFC 2131 section 2).</summary>
         private static void Send(UdpClient relay, byte type, byte[] mac, uint xid, IPAddress requested)
         {

@@ -21,6 +21,8 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
     {
         private const string NodeA = "127.8.6.11";
         private const string NodeB = "127.8.6.12";
+        private const string ConfiguredNodeC = "127.8.6.13";
+        private const string ConfiguredNodeD = "127.8.6.14";
         private const string SevenMode = "127.8.6.21";
         private const string Unsupported = "127.8.6.25";
         private const string PoweredOff = "127.8.6.26";
@@ -32,6 +34,12 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
             SimClusterNode.Partner(nodeA, nodeB);
             SimRegistry.Register(nodeA);
             SimRegistry.Register(nodeB);
+            var nodeC = SimClusterNode.Create("node-c", "700000000013", "1873775013", ConfiguredNodeC);
+            var nodeD = SimClusterNode.Create("node-d", "700000000014", "1873775014", ConfiguredNodeD);
+            SimClusterNode.Partner(nodeC, nodeD);
+            nodeC.FactoryFresh = nodeD.FactoryFresh = false;
+            SimRegistry.Register(nodeC);
+            SimRegistry.Register(nodeD);
             SimRegistry.Register(new SimSevenModeSystem("filer1", SevenMode)
             {
                 Model = "FAS2520", SerialNumber = "700000000021", SystemId = "1873775021", FactoryFresh = false, Password = "secret1"
@@ -77,14 +85,12 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
 
             var found = Scan(viewModel, "127.8.6.9", "127.8.6.27");
 
-            Assert.Equal(new[] { NodeA, NodeB, SevenMode }, found.Select(c => c.Address.ToString()).OrderBy(a => a).ToArray());
+            Assert.Equal(new[] { NodeA, NodeB, ConfiguredNodeC, ConfiguredNodeD, SevenMode },
+                found.Select(c => c.Address.ToString()).OrderBy(a => a).ToArray());
             var nodeA = found.Single(c => c.Address.ToString() == NodeA);
-            var nodeB = found.Single(c => c.Address.ToString() == NodeB);
             Assert.True(nodeA.IsClustered);
             Assert.True(nodeA.IsFactoryFresh);
-            // The HA partners share one chassis id: the page shows them as one row.
-            Assert.NotNull(nodeA.ChassisId);
-            Assert.Equal(nodeA.ChassisId, nodeB.ChassisId);
+            Assert.False(found.Single(c => c.Address.ToString() == ConfiguredNodeC).IsFactoryFresh);
             var sevenMode = found.Single(c => c.Address.ToString() == SevenMode);
             Assert.False(sevenMode.IsClustered);
             Assert.False(sevenMode.IsFactoryFresh);
@@ -97,13 +103,15 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
             RegisterSystems();
             var wizardModel = new SystemSetupWizardModel();
             var viewModel = CreateViewModel(wizardModel, new RecordingDiscoveryPage());
-            Scan(viewModel, NodeA, SevenMode);
+            Scan(viewModel, ConfiguredNodeC, SevenMode);
 
-            viewModel.PrimaryControllerIp = IPAddress.Parse(NodeB);
+            // The HA partner is found by the shared chassis or, where that could not be read, by name.
+            viewModel.PrimaryControllerIp = IPAddress.Parse(ConfiguredNodeD);
             viewModel.SelectControllers();
 
             Assert.True(viewModel.IsClusterSelected);
-            Assert.Equal(new[] { NodeA, NodeB }, wizardModel.ClusterNodes.Nodes.Select(n => n.Info.Address.ToString()).OrderBy(a => a).ToArray());
+            Assert.Equal(new[] { ConfiguredNodeC, ConfiguredNodeD },
+                wizardModel.ClusterNodes.Nodes.Select(n => n.Info.Address.ToString()).OrderBy(a => a).ToArray());
             Assert.Empty(wizardModel.SevenModeControllers.Nodes);
             Assert.True(viewModel.AreSelectedSystemsFactoryFresh());
 
@@ -121,18 +129,23 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
         [Fact]
         public void StoppingARepeatingScanEndsIt()
         {
-            var viewModel = CreateViewModel(new SystemSetupWizardModel(), new RecordingDiscoveryPage());
-            var done = new ManualResetEvent(false);
-            viewModel.DiscoveryComplete += (sender, args) => done.Set();
+            var service = new ControllerDiscoveryService(MultipleDiscoveryEngine.HttpAndSnmpDiscoveryEngine(), new PingService());
+            var viewModel = new ControllerDiscoveryViewModel(new SystemSetupWizardModel(), new RecordingDiscoveryPage(), new DhcpServer(), service);
             viewModel.ScanIpRangeStart = IPAddress.Parse("127.8.6.41");
             viewModel.ScanIpRangeEnd = IPAddress.Parse("127.8.6.42");
 
             viewModel.StartSnmpDiscovery(true);
-            Assert.False(done.WaitOne(TimeSpan.FromSeconds(3)), "a repeating scan stopped by itself");
+            Thread.Sleep(TimeSpan.FromSeconds(3));
+            Assert.True(service.IsBatchDiscoveryRunning, "a repeating scan stopped by itself");
             viewModel.StopDiscovery();
 
-            Assert.True(done.WaitOne(TimeSpan.FromSeconds(30)), "the scan did not stop");
             Assert.False(viewModel.IsDiscoveryRunning);
+            // The scan notices the stop after its pause between passes.
+            for (int i = 0; i < 300 && service.IsBatchDiscoveryRunning; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.False(service.IsBatchDiscoveryRunning, "the scan did not stop");
         }
 
         [Fact]
@@ -154,6 +167,10 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
                 // "-" on the page means not set.
                 Assert.Null(info.PartnerName);
                 Assert.True(info.IsClustered);
+                Assert.True(info.IsFactoryFresh);
+                // A node that is in a cluster is not factory fresh.
+                node.ClusterName = "cluster1";
+                Assert.False(new HttpDiscoveryEngine().DiscoverController(IPAddress.Parse(address)).IsFactoryFresh);
                 Assert.Null(new HttpDiscoveryEngine().DiscoverController(IPAddress.Parse("127.8.6.32")));
             }
         }

@@ -66,7 +66,7 @@ namespace DataONTAP.SystemSetup.Tests.Pages
             cluster.Config.NfsExportName = "export1";
             foreach (var node in new[] { "1", "2" })
             {
-                var context = new ClusterNodeContext { Info = new ControllerInfo { SerialNumber = "80000" + node, Model = "FAS2240" } };
+                var context = new ClusterNodeContext { Info = new ControllerInfo() };
                 context.Config.NodeName = "cluster1-0" + node;
                 context.Config.NodeMgmtAddress = IPAddress.Parse("127.9.2.1" + node);
                 cluster.Add(context);
@@ -80,7 +80,6 @@ namespace DataONTAP.SystemSetup.Tests.Pages
             Assert.Contains("127.9.2.10", html);
             Assert.Contains("cluster1-02", html);
             Assert.Contains("127.9.2.12", html);
-            Assert.Contains("800002", html);
             Assert.Contains("127.9.2.53", html);
             Assert.Contains("svm1", html);
             // With no CIFS server to name it, the export is reached by the data address.

@@ -8,6 +8,7 @@ using DataONTAP.SystemSetup.Service.SevenMode.ConfigFile;
 using DataONTAP.SystemSetup.Tasks.SevenMode;
 using DataONTAP.SystemSetup.UI;
 using Stubs.Simulator;
+using DataONTAP.SystemSetup.Tests.Tasks;
 using Xunit;
 
 namespace DataONTAP.SystemSetup.Tests.SevenMode
@@ -26,7 +27,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             pair.SimA.ChassisSlot = "B";
             pair.SimB.ChassisSlot = "A";
 
-            var result = _workflow.CreateDiscoveryFlow().Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateDiscoveryFlow(), pair.System);
 
             Assert.True(result.Successful, string.Join("; ", result.Result.Errors));
             Assert.Equal(pair.SimB.SystemId, pair.System.PrimaryNode.SystemId);
@@ -41,10 +42,10 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             var pair = new SevenModePair("127.7.2.");
             pair.System.Nodes.RemoveAt(1);
 
-            var result = _workflow.CreateDiscoveryFlow().Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateDiscoveryFlow(), pair.System);
 
             Assert.False(result.Successful);
-            Assert.IsType<CheckPartnerTask>(result.FailedTask);
+            Assert.IsType<CheckPartnerTask>(MonoRunner.Unwrap(result.FailedTask));
         }
 
         [Fact]
@@ -53,7 +54,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             var pair = new SevenModePair("127.7.3.");
             pair.EnterNetworkSettings();
 
-            var result = _workflow.CreateNetworkingTaskRunner(true, false).Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, false), pair.System);
 
             Assert.True(result.Successful, string.Join("; ", result.Result.Errors) + result.Exception);
             var rc = pair.SimA.ReadFile("/etc/rc");
@@ -89,7 +90,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
         {
             var pair = new SevenModePair("127.7.4.", "8.1.2", "cf", "cifs", "iscsi", "nfs");
             pair.EnterNetworkSettings();
-            Assert.True(_workflow.CreateNetworkingTaskRunner(true, false).Run(pair.System).Successful);
+            Assert.True(MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, false), pair.System).Successful);
             var config = pair.A.Config;
             config.SetupRootAggr = true;
             config.StorageProvisioningOption = StorageProvisioningOptions.TwoPools;
@@ -102,7 +103,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             config.CifsDomain = null;
             pair.B.Config.SetupRootAggr = true;
 
-            var result = _workflow.CreateStorageFlow(true).Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateStorageFlow(true), pair.System);
 
             Assert.True(result.Successful, string.Join("; ", result.Result.Errors) + result.Exception);
             // 3 disks + 5 of the 6 spares; one spare is kept.
@@ -133,10 +134,10 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             config.NfsExportName = "nfs1";
             config.NfsExportSize = 10L << 40;
 
-            var result = _workflow.CreateStorageFlow(false).Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateStorageFlow(false), pair.System);
 
             Assert.False(result.Successful);
-            Assert.IsType<GetDataAggrTask>(result.FailedTask);
+            Assert.IsType<GetDataAggrTask>(MonoRunner.Unwrap(result.FailedTask));
             Assert.DoesNotContain(pair.SimA.Volumes, v => v.Name == "nfs1");
         }
 
@@ -163,7 +164,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             pair.EnterNetworkSettings();
             pair.SimA.Password = "changed-elsewhere";
 
-            var result = _workflow.CreateNetworkingTaskRunner(true, false).Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, false), pair.System);
 
             Assert.False(result.Successful);
             Assert.Null(pair.SimA.ReadFile("/etc/rc"));
@@ -177,15 +178,15 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             var pair = new SevenModePair("127.7.8.", "8.1.2", "cf");
             pair.EnterNetworkSettings();
             pair.SimB.ComesBackAfterReboot = false;
-            Assert.True(_workflow.CreateNetworkingTaskRunner(true, false).Run(pair.System).Successful);
+            Assert.True(MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, false), pair.System).Successful);
             // As if the wizard had waited past the reboot timeout.
             pair.B.Info.RebootTimeStamp = DateTime.Now - WaitForRebootTask.RebootTimeout - TimeSpan.FromMinutes(1);
             pair.A.Info.RebootTimeStamp = DateTime.MinValue;
 
-            var result = _workflow.CreateStorageFlow(true).Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateStorageFlow(true), pair.System);
 
             Assert.False(result.Successful);
-            Assert.IsType<WaitForRebootTask>(result.FailedTask);
+            Assert.IsType<WaitForRebootTask>(MonoRunner.Unwrap(result.FailedTask));
             Assert.Equal(ResourceStrings.RebootTask_Run_UnableToReboot("filer-b"), result.Result.Errors.Single());
             Assert.False(pair.SimA.CfEnabled);
         }
@@ -196,10 +197,10 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             var pair = new SevenModePair("127.7.9.");
             pair.EnterNetworkSettings();
 
-            var result = _workflow.CreateNetworkingTaskRunner(true, true).Run(pair.System);
+            var result = MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, true), pair.System);
 
             Assert.False(result.Successful);
-            Assert.IsType<ApplyLicenseTask>(result.FailedTask);
+            Assert.IsType<ApplyLicenseTask>(MonoRunner.Unwrap(result.FailedTask));
             Assert.Equal(ResourceStrings.ApplyLicenseTask_UnableToLicense("cf", "filer-a"), result.Result.Errors.Single());
             Assert.Null(pair.SimA.ReadFile("/etc/rc"));
         }
@@ -211,7 +212,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             pair.EnterNetworkSettings();
 
             Assert.IsType<LicenseV2Api>(pair.A.Service.License);
-            Assert.True(_workflow.CreateNetworkingTaskRunner(true, true).Run(pair.System).Successful);
+            Assert.True(MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, true), pair.System).Successful);
             // From 8.2 on the HA mode is set too.
             Assert.Equal("ha", pair.SimB.Options["cf.mode"]);
         }

@@ -1,6 +1,8 @@
 using System.Linq;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
+using DataONTAP.SystemSetup.Service.ClusterMode;
+using DataONTAP.SystemSetup.Tasks.ClusterMode;
 using Xunit;
 
 namespace DataONTAP.SystemSetup.Tests.Tasks
@@ -9,6 +11,7 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
     /// The cluster flows of ClusterSetupWorkflow, run by their TaskRunner (see MonoRunner) against a
     /// simulated two-node factory-fresh cluster, each checked in the simulated state afterwards.
     /// </summary>
+    [Collection("ClusterFlows")]
     public class ClusterFlowTests
     {
         private readonly ClusterSetupWorkflow _workflow = new ClusterSetupWorkflow();
@@ -97,7 +100,7 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             var state = pair.State;
             Assert.Equal(2, state.AutosupportConfigs.Count(c => c.IsEnabled == true));
             Assert.Contains(state.AutosupportHistory, h => h.NodeName == "cluster1-01");
-            Assert.Contains(state.EmsMessages, m => m.ToString().Contains("AutoSupport") || true);
+            Assert.Contains(state.EmsMessages, m => SimClusterPair.EventId(m) == (int)SystemSetupEmsEvents.AutoSupportConfigComplete);
         }
 
         [Fact]
@@ -127,6 +130,36 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             Assert.Contains(state.Interfaces, i => i.Vserver == "vs1" && i.Role == "data" && i.Address == pair.Prefix + "30");
             Assert.Contains(state.Logins, l => l.Vserver == "vs1" && l.UserName == "vsadmin" && l.Password == "Vs-Secret-1" && !l.Locked);
             Assert.True(pair.Cluster.IsVserverCreated);
+        }
+    
+        [Fact]
+        public void Protocols_create_the_cifs_share_the_nfs_export_and_the_iscsi_volume_with_dedup()
+        {
+            var pair = new SimClusterPair("127.6.6.", "cifs", "nfs", "iscsi");
+            SetUpDataNetwork(pair);
+            var config = pair.Cluster.Config;
+            config.EnableCifs = true;
+            config.CifsDomain = "example.test";
+            config.CifsPassword = "Ad-Secret-1";
+            config.CifsShareName = "share1";
+            config.EnableNfs = true;
+            config.NfsExportName = "export1";
+            config.EnableIscsi = true;
+            config.IscsiVolumeName = "lun1";
+            pair.Cluster.Nodes[0].Config.IscsiAddresses.Add(pair.Address("41"));
+            pair.Cluster.Nodes[1].Config.IscsiAddresses.Add(pair.Address("42"));
+
+            AssertSucceeded(MonoRunner.Run(_workflow.CreateProtocolFlow(), pair.Cluster, SimClusterPair.PingHearing()));
+
+            var state = pair.State;
+            Assert.Contains(state.CifsServers, c => c.Vserver == "vs1");
+            Assert.Contains(state.CifsShares, c => c.Vserver == "vs1" && c.ShareName == "share1" && c.Path == "/share1");
+            Assert.Contains(state.Volumes, v => v.Vserver == "vs1" && v.Name == "export1" && v.JunctionPath == "/export1");
+            Assert.Contains(state.ExportRules, r => r.Vserver == "vs1");
+            Assert.Contains(state.Volumes, v => v.Vserver == "vs1" && v.Name == "lun1");
+            Assert.True(state.IscsiServices["vs1"]);
+            Assert.Contains(state.Interfaces, i => i.Vserver == "vs1" && i.Address == pair.Prefix + "41");
+            Assert.Equal(3, state.SisVolumes.Count(v => v.Vserver == "vs1" && v.Policy == ClusterCreateDedupScheduleTask.PolicyName));
         }
     }
 }

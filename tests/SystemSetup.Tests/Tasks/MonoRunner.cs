@@ -10,11 +10,13 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
     /// the wizard page type (a WPF view or a WinForms page); those types do not load under Mono. So
     /// the same tasks, in the same order, with the same completion task, run through a TaskRunner
     /// of the same title, each wrapped so that only its id, page name and task name are stand-ins.
-    /// A task can be swapped for another first (for example a ping task given a test ping service).
+    /// A task can be swapped for another first (for example a ping task given a test ping service), and
+    /// the runner can be observed (its status and progress events).
     /// </summary>
     public static class MonoRunner
     {
-        public static TaskRunnerCompletionArgs<T> Run<T>(TaskRunner<T> runner, T context, Func<ITask<T>, ITask<T>> swap = null)
+        public static TaskRunnerCompletionArgs<T> Run<T>(TaskRunner<T> runner, T context, Func<ITask<T>, ITask<T>> swap = null,
+            Action<TaskRunner<T>> observe = null)
             where T : ITaskState
         {
             var tasks = (List<ITask<T>>)typeof(TaskRunner<T>)
@@ -23,6 +25,10 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             for (var i = 0; i < tasks.Count; i++)
             {
                 copy.AddTask(new Unnamed<T>(swap == null ? tasks[i] : swap(tasks[i]), i + 1));
+            }
+            if (observe != null)
+            {
+                observe(copy);
             }
             return copy.Run(context);
         }

@@ -16,13 +16,14 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
     /// </summary>
     public class SimClusterPair
     {
-        public SimClusterPair(string prefix)
+        public SimClusterPair(string prefix, params string[] licenses)
         {
             Prefix = prefix;
             Sim1 = SimClusterNode.Create("node-01", "700001" + prefix.Replace(".", "").Substring(3), "41" + prefix.Replace(".", "").Substring(3), prefix + "11");
             Sim2 = SimClusterNode.Create("node-02", "700002" + prefix.Replace(".", "").Substring(3), "42" + prefix.Replace(".", "").Substring(3), prefix + "12");
             SimClusterNode.Partner(Sim1, Sim2);
             Sim1.Licenses.Add("base");
+            Sim1.Licenses.AddRange(licenses);
             foreach (var sim in new[] { Sim1, Sim2 })
             {
                 sim.Version = "8.2.1";
@@ -46,6 +47,12 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
         public SimCluster State
         {
             get { return Sim1.Cluster; }
+        }
+
+        /// <summary>The event id of an EMS message the simulated cluster logged.</summary>
+        public static int EventId(object emsMessage)
+        {
+            return (int)emsMessage.GetType().GetProperty("EventId").GetValue(emsMessage, null);
         }
 
         public IPAddress Address(string last)
