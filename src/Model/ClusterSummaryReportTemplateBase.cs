@@ -1,33 +1,14 @@
 namespace DataONTAP.SystemSetup.Model {
-    using System;
     using System.CodeDom.Compiler;
     using System.Collections.Generic;
-    using System.Text;
 
     /// <summary>
-    /// Base class of the cluster summary report template: the text buffer that Write fills and
-    /// TransformText returns, and the culture-aware conversion of the values written into it.
+    /// Base class of the cluster summary report template: the 7-mode template's text buffer and
+    /// value conversion, plus the session parameters and the errors of the run.
     /// </summary>
-    public class ClusterSummaryReportTemplateBase {
-        private StringBuilder _generationEnvironment;
+    public class ClusterSummaryReportTemplateBase : SummaryReportTemplateBase {
         private CompilerErrorCollection _errors;
         private IDictionary<string, object> _session;
-        private readonly ToStringInstanceHelper _toStringHelper = new ToStringInstanceHelper();
-
-        /// <summary>
-        /// The text generated so far.
-        /// </summary>
-        protected StringBuilder GenerationEnvironment {
-            get {
-                if (_generationEnvironment == null) {
-                    _generationEnvironment = new StringBuilder();
-                }
-                return _generationEnvironment;
-            }
-            set {
-                _generationEnvironment = value;
-            }
-        }
 
         /// <summary>
         /// The errors found while the template ran, e.g. a parameter of the wrong type.
@@ -58,55 +39,6 @@ namespace DataONTAP.SystemSetup.Model {
         /// </summary>
         public void Error(string message) {
             Errors.Add(new CompilerError { ErrorText = message });
-        }
-
-        public ToStringInstanceHelper ToStringHelper {
-            get {
-                return _toStringHelper;
-            }
-        }
-
-        /// <summary>
-        /// Appends text to the generated output.
-        /// </summary>
-        public void Write(string textToAppend) {
-            if (string.IsNullOrEmpty(textToAppend)) {
-                return;
-            }
-            GenerationEnvironment.Append(textToAppend);
-        }
-
-        /// <summary>
-        /// Converts the values written by the template to text in the culture of FormatProvider.
-        /// </summary>
-        public class ToStringInstanceHelper {
-            private IFormatProvider _formatProvider = System.Globalization.CultureInfo.InvariantCulture;
-
-            public IFormatProvider FormatProvider {
-                get {
-                    return _formatProvider;
-                }
-                set {
-                    if (value != null) {
-                        _formatProvider = value;
-                    }
-                }
-            }
-
-            /// <summary>
-            /// A value that cannot be formatted with a culture is written as its ToString(); a
-            /// null value is an error of the template's caller.
-            /// </summary>
-            public string ToStringWithCulture(object objectToConvert) {
-                if (objectToConvert == null) {
-                    throw new ArgumentNullException("objectToConvert");
-                }
-                var convertible = objectToConvert as IConvertible;
-                if (convertible != null) {
-                    return convertible.ToString(_formatProvider);
-                }
-                return objectToConvert.ToString();
-            }
         }
     }
 }
