@@ -57,17 +57,24 @@ namespace DataONTAP.SystemSetup.Model
 
         /// <summary>
         /// Logs on with the discovered password and reads where the controller sits: ChassisId is
-        /// the same for both controllers of an HA pair, ChassisLocation is its slot. Throws the
-        /// client's exception when the controller cannot be reached or the password is wrong.
+        /// the same for both controllers of an HA pair, ChassisLocation is its slot. A cluster node
+        /// also gets its name and its node vserver, the one its node management LIF is in, which
+        /// before a cluster exists holds its cluster ports too. Throws the client's exception when
+        /// the controller cannot be reached or the password is wrong.
         /// </summary>
         public void InitControllerInfo(ControllerInfo controller)
         {
             if (controller.IsClustered)
             {
-                var nodes = ConnectCluster(controller, controller.Password).System.GetNodeInfos();
-                var node = nodes.First(info => info.SystemSerialNumber == controller.SerialNumber);
+                var service = ConnectCluster(controller, controller.Password);
+                var node = service.System.GetNodeInfos().First(info => info.SystemSerialNumber == controller.SerialNumber);
                 controller.ChassisId = GetChassisId(node.SystemId, node.PartnerSystemId);
                 controller.ChassisLocation = node.ControllerAddress;
+                controller.Name = node.SystemName;
+                controller.NodeVserverName = service.Net.GetInterfaces()
+                    .Where(lif => lif.Role == "node_mgmt" && lif.HomeNode == node.SystemName)
+                    .Select(lif => lif.Vserver).FirstOrDefault();
+                controller.NodeManagementLifVserver = controller.ClusterPortVserver = controller.NodeVserverName;
             }
             else
             {

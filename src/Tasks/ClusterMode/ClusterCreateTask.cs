@@ -43,8 +43,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             }
 
             context.IsClusterCreated = true;
-            context.Service = node.Service;
-            context.Address = node.Info.Address;
+            ClusterManagementNetworkingTask.SwitchClusterService(context, node);
             node.Info.ClusterName = context.Config.ClusterName;
             return TaskResult.Success();
         }

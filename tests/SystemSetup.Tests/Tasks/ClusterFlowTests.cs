@@ -63,6 +63,7 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             {
                 var clusterLifs = sim.Cluster.Interfaces.Where(i => i.Role == "cluster" && i.HomeNode == sim.Name).ToList();
                 Assert.Equal(new[] { "e0a", "e0b" }, clusterLifs.Select(i => i.HomePort).OrderBy(p => p));
+                Assert.All(clusterLifs, i => Assert.Equal(sim.Name, i.Vserver));
             }
             Assert.All(pair.Cluster.Nodes, n => Assert.Equal(2, n.ClusterPorts.Count));
         }
@@ -86,6 +87,9 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             Assert.Contains(state.Dns, d => d.Domains.Contains("example.test") && d.NameServers.Contains(pair.Prefix + "53"));
             Assert.True(state.Nodes.All(n => n.HaEnabled));
             Assert.True(pair.Cluster.IsClusterCreated);
+            Assert.Equal(pair.Address("20"), pair.Cluster.Address);
+            Assert.Equal(pair.Prefix + "20", pair.Cluster.Service.HostName);
+            Assert.Equal(pair.Prefix + "21", pair.Cluster.Nodes[0].Service.HostName);
         }
     
         [Fact]

@@ -11,8 +11,9 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
 {
     /// <summary>
     /// Two factory-fresh nodes of one HA pair, simulated on loopback addresses (prefix + "11" and
-    /// "12"), with the cluster base licence already installed, added to the wizard's model as
-    /// discovery adds them; and the settings the cluster pages would enter.
+    /// "12"), with the cluster base licence already installed, found by SNMP discovery and added
+    /// to the wizard's model as the discovery page adds them; and the settings the cluster pages
+    /// would enter.
     /// </summary>
     public class SimClusterPair
     {
@@ -33,8 +34,12 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             }
 
             var model = new SystemSetupWizardModel();
-            model.AddController(Info(Sim1));
-            model.AddController(Info(Sim2));
+            foreach (var sim in new[] { Sim1, Sim2 })
+            {
+                var info = new SnmpControllerDiscoveryEngine().DiscoverController(IPAddress.Parse(sim.Addresses[0]));
+                model.InitControllerInfo(info);
+                model.AddController(info);
+            }
             Cluster = model.ClusterNodes;
         }
 
@@ -58,26 +63,6 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
         public IPAddress Address(string last)
         {
             return IPAddress.Parse(Prefix + last);
-        }
-
-        private static ControllerInfo Info(SimClusterNode sim)
-        {
-            return new ControllerInfo
-            {
-                Address = IPAddress.Parse(sim.Addresses[0]),
-                Name = sim.Name,
-                SerialNumber = sim.SerialNumber,
-                SystemID = sim.SystemId,
-                PartnerSystemId = sim.PartnerSystemId,
-                PartnerName = sim.PartnerName,
-                Model = sim.Model,
-                Version = new GaldalorVersion(sim.Version),
-                IsClustered = true,
-                IsFactoryFresh = true,
-                Password = "",
-                NodeVserverName = sim.Name,
-                ClusterPortVserver = sim.Name
-            };
         }
 
         /// <summary>What the management network page enters.</summary>
