@@ -81,8 +81,8 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             Assert.Equal(new[] { "cluster1-01", "cluster1-02" }, state.Nodes.Select(n => n.Name));
             Assert.Equal("Secret-123", pair.Sim2.Password);
             Assert.Contains(state.Interfaces, i => i.InterfaceName == "cluster_mgmt" && i.Address == pair.Prefix + "20");
-            Assert.Contains(state.Interfaces, i => i.Role == "node_mgmt" && i.HomeNode == "cluster1-01" && i.Address == pair.Prefix + "21");
-            Assert.Contains(state.Interfaces, i => i.Role == "node_mgmt" && i.HomeNode == "cluster1-02" && i.Address == pair.Prefix + "22");
+            Assert.Contains(state.Interfaces, i => i.Role == "node_mgmt" && i.HomeNode == "cluster1-01" && i.Vserver == "cluster1-01" && i.Address == pair.Prefix + "21");
+            Assert.Contains(state.Interfaces, i => i.Role == "node_mgmt" && i.HomeNode == "cluster1-02" && i.Vserver == "cluster1-02" && i.Address == pair.Prefix + "22");
             Assert.DoesNotContain(state.Interfaces, i => i.InterfaceName == "mgmt_auto");
             Assert.Contains(state.Dns, d => d.Domains.Contains("example.test") && d.NameServers.Contains(pair.Prefix + "53"));
             Assert.True(state.Nodes.All(n => n.HaEnabled));
