@@ -23,14 +23,14 @@ namespace DataONTAP.SystemSetup
         }
 
         /// <summary>
-        /// Whether inbound traffic to the port is allowed for every program; null as the local
+        /// Whether inbound traffic to the port is allowed for this program; null as the local
         /// address means any local address.
         /// </summary>
         public bool IsPortAllowed(int port, ProtocolType protocol, string localAddress)
         {
             object allowed, restricted;
             var fwProtocol = protocol == ProtocolType.Tcp ? NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP : NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_UDP;
-            _manager.IsPortAllowed(null, NET_FW_IP_VERSION_.NET_FW_IP_VERSION_ANY, port, localAddress, fwProtocol, out allowed, out restricted);
+            _manager.IsPortAllowed(ApplicationPath, NET_FW_IP_VERSION_.NET_FW_IP_VERSION_ANY, port, localAddress, fwProtocol, out allowed, out restricted);
             return (bool)allowed;
         }
 

@@ -62,13 +62,9 @@ namespace DataONTAP.SystemSetup.Tests.Start
             Program.SystemSetupApplicationContext.CheckFirewall(true);
             Assert.Equal(0, ProgramRules());
 
-            // The same port for TCP, or a disabled rule, leaves UDP 67 blocked.
+            // The program's own rule from /init lets it through: a start adds no second rule.
             ClearRules();
-            new NetFwPolicy2().Rules.Add(new NetFwRule
-            {
-                Name = "DHCP server", Protocol = (int)NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP, LocalPorts = "60-70", Enabled = true
-            });
-            new NetFwPolicy2().Rules.Add(new NetFwRule { Name = "off", LocalPorts = "67", Enabled = false });
+            Program.Main(new[] { "/init" });
             Program.SystemSetupApplicationContext.CheckFirewall(true);
             Assert.Equal(1, ProgramRules());
             ClearRules();
