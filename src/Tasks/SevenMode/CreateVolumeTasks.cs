@@ -42,6 +42,7 @@ namespace DataONTAP.SystemSetup.Tasks.SevenMode
                 node.Info.NfsVolumeCreated = true;
 
                 var path = "/vol/" + config.NfsExportName;
+                node.Service.Sis.EnableSis(path);
                 if (config.NfsExportHosts == null || !config.NfsExportHosts.Any())
                 {
                     node.Service.Nfs.AddUnsecuredExport(path);
@@ -95,6 +96,7 @@ namespace DataONTAP.SystemSetup.Tasks.SevenMode
                 _log.InfoFormat("Creating {0} iSCSI volume {1} on aggregate {2}", config.IscsiVolumeSize.FormatDataSize(), config.IscsiVolumeName, aggregate.Name);
                 node.Service.Volume.CreateFlexVolume(config.IscsiVolumeName, aggregate.Name, config.IscsiVolumeSize, "volume");
                 node.Info.IscsiVolumeCreated = true;
+                node.Service.Sis.EnableSis("/vol/" + config.IscsiVolumeName);
                 return TaskResult.Success();
             }
             catch (NaException e)
@@ -140,6 +142,7 @@ namespace DataONTAP.SystemSetup.Tasks.SevenMode
                 _log.InfoFormat("Creating {0} CIFS volume {1} on aggregate {2}", config.CifsShareSize.FormatDataSize(), config.CifsShareName, aggregate.Name);
                 node.Service.Volume.CreateFlexVolume(config.CifsShareName, aggregate.Name, config.CifsShareSize, "volume");
                 node.Info.CifsVolumeCreated = true;
+                node.Service.Sis.EnableSis("/vol/" + config.CifsShareName);
                 node.Service.QTree.SetVolumeSecurity(config.CifsShareName, SecurityStyle.ntfs);
                 node.Service.Cifs.AddShare(config.CifsShareName, "/vol/" + config.CifsShareName);
                 return TaskResult.Success();

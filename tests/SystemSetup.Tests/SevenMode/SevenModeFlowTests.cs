@@ -86,22 +86,23 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
         }
 
         [Fact]
-        public void Storage_builds_the_root_aggregate_and_the_nfs_iscsi_and_cifs_volumes()
+        public void Storage_builds_the_root_aggregate_and_the_nfs_iscsi_and_cifs_volumes_with_deduplication_on()
         {
             var pair = new SevenModePair("127.7.4.", "8.1.2", "cf", "cifs", "iscsi", "nfs");
             pair.EnterNetworkSettings();
             Assert.True(MonoRunner.Run(_workflow.CreateNetworkingTaskRunner(true, false), pair.System).Successful);
-            var config = pair.A.Config;
-            config.SetupRootAggr = true;
-            config.StorageProvisioningOption = StorageProvisioningOptions.TwoPools;
-            config.EnableNfs = true;
-            config.NfsExportName = "nfs1";
-            config.EnableIscsi = true;
-            config.IscsiVolumeName = "iscsi1";
-            config.EnableCifs = true;
-            config.CifsShareName = "share1";
-            config.CifsDomain = null;
-            pair.B.Config.SetupRootAggr = true;
+            foreach (var config in pair.System.Nodes.Select(n => n.Config))
+            {
+                config.SetupRootAggr = true;
+                config.StorageProvisioningOption = StorageProvisioningOptions.TwoPools;
+                config.EnableNfs = true;
+                config.NfsExportName = "nfs1";
+                config.EnableIscsi = true;
+                config.IscsiVolumeName = "iscsi1";
+                config.EnableCifs = true;
+                config.CifsShareName = "share1";
+                config.CifsDomain = null;
+            }
 
             var result = MonoRunner.Run(_workflow.CreateStorageFlow(true), pair.System);
 
@@ -118,6 +119,10 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             Assert.Equal("ntfs", pair.SimA.Volumes.Single(v => v.Name == "share1").SecurityStyle);
             Assert.Equal("started", pair.SimA.CifsState);
             Assert.True(pair.SimA.SshEnabled);
+            foreach (var sim in new[] { pair.SimA, pair.SimB })
+            {
+                Assert.Equal(new[] { "/vol/iscsi1", "/vol/nfs1", "/vol/share1" }, sim.SisPaths.Keys.OrderBy(p => p));
+            }
             Assert.Contains(pair.SimB.EmsMessages, m => m.EventId == (int)SystemSetupEmsEvents.StorageConfigComplete);
             // The discovery address on e0M is gone; the wizard talks to the new one.
             Assert.DoesNotContain("127.7.4.10", pair.SimA.Addresses);
