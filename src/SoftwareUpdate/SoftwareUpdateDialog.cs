@@ -27,7 +27,9 @@ namespace DataONTAP.SystemSetup.SoftwareUpdate
             };
             var download = new Button { Text = "Download", DialogResult = DialogResult.OK, Location = new Point(196, 72) };
             var skip = new Button { Text = "Continue", DialogResult = DialogResult.Cancel, Location = new Point(284, 72) };
-            download.Click += (s, e) => Util.Instance.StartProcess(OemInfo.UpdateUrl);
+            // The splash shows this dialog modeless, where a button's DialogResult does not close it.
+            download.Click += (s, e) => { Util.Instance.StartProcess(OemInfo.UpdateUrl); Close(); };
+            skip.Click += (s, e) => Close();
             Controls.AddRange(new Control[] { message, download, skip });
             AcceptButton = download;
             CancelButton = skip;

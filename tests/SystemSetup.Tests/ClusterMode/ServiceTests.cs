@@ -161,7 +161,7 @@ namespace DataONTAP.SystemSetup.Tests.ClusterMode
             Assert.Equal("none", controller.License.GetLicenseStatuses().Single(s => s.Package == "cifs").Method);
         }
 
-        private class NoWaitUtil : IUtil
+        internal class NoWaitUtil : IUtil
         {
             private DateTime _now = new DateTime(2026, 1, 1);
 

@@ -1,11 +1,16 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using DataONTAP.SystemSetup.SoftwareUpdate;
+using DataONTAP.SystemSetup.Tests.ClusterMode;
+using DataONTAP.SystemSetup.UI;
 using NetFwTypeLib;
 using Xunit;
 
@@ -106,6 +111,45 @@ namespace DataONTAP.SystemSetup.Tests.Start
 
             info = new UpdateInfoRetriever().RetrieveUpdateInfo(Serve(Program.Version + "\n"), 5000);
             Assert.Equal(0, Program.Version.CompareTo(info.LatestVersion));
+        }
+
+        /// <summary>
+        /// The splash screen's update check has found a newer version listed, so the update dialog
+        /// is up; the named button is clicked. Returns the splash screen's result. (The splash's own
+        /// timer handler names a WPF dialog, so the splash is not run under Mono; its update check
+        /// result is handed to it as its worker hands it on.)
+        /// </summary>
+        private static DialogResult ClickOnUpdateDialog(string button)
+        {
+            var info = new UpdateInfoRetriever().RetrieveUpdateInfo(Serve(new Version(Program.Version.Major + 1, 0, 0, 0) + "\n"), 5000);
+            using (var splash = new SystemSetupSplashScreen())
+            {
+                typeof(SystemSetupSplashScreen).GetMethod("HandleSoftwareUpdateInfo", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(splash, new object[] { null, new RunWorkerCompletedEventArgs(info, null, false) });
+                var dialog = Application.OpenForms.OfType<SoftwareUpdateDialog>().Single();
+                dialog.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick();
+                Assert.Empty(Application.OpenForms.OfType<SoftwareUpdateDialog>());
+                return splash.DialogResult;
+            }
+        }
+
+        // Needs Xvfb: the splash screen and the update dialog are WinForms.
+        [Fact]
+        public void TheUpdateDialogsButtonsCloseIt()
+        {
+            Assert.Equal(DialogResult.OK, ClickOnUpdateDialog("Continue"));
+
+            // Download: a result other than OK ends the start.
+            var util = Util.Instance;
+            Util.Instance = new ServiceTests.NoWaitUtil();
+            try
+            {
+                Assert.Equal(DialogResult.Cancel, ClickOnUpdateDialog("Download"));
+            }
+            finally
+            {
+                Util.Instance = util;
+            }
         }
 
         [Fact]
