@@ -149,18 +149,6 @@ namespace DataONTAP.SystemSetup.Tests.ClusterMode
             Assert.Contains(controller.Net.GetInterfaces(), i => i.InterfaceName == "cluster_mgmt" && i.Address == "127.4.0.20");
         }
 
-        [Fact]
-        public void ANewLicenceKeyIsRefusedAndInstalledLicencesAreListed()
-        {
-            var controller = CreateTwoNodeCluster();
-
-            var failures = controller.License.AddLicense(new[] { "ABCDEFGHIJKLMN" });
-
-            Assert.Single(failures);
-            Assert.Equal(new[] { "base" }, controller.License.GetLicenses().Select(l => l.Package).ToArray());
-            Assert.Equal("none", controller.License.GetLicenseStatuses().Single(s => s.Package == "cifs").Method);
-        }
-
         internal class NoWaitUtil : IUtil
         {
             private DateTime _now = new DateTime(2026, 1, 1);

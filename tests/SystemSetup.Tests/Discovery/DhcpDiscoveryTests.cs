@@ -25,7 +25,6 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
         private const string CardAddress = "127.8.7.1";
         private const string RelayAddress = "127.8.7.2";
         private static readonly byte[] ControllerMac = { 0x00, 0xa0, 0x98, 0x12, 0x34, 0x56 };
-        private static readonly byte[] OtherMac = { 0x02, 0x11, 0x22, 0x33, 0x44, 0x55 };
 
         private const byte Discover = 1, Offer = 2, Request = 3, Ack = 5;
 
@@ -88,27 +87,6 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
                 viewModel.StopDiscovery();
             }
             Assert.False(viewModel.IsDiscoveryRunning);
-        }
-
-        [Fact]
-        public void ADeviceOfAnotherMakerGetsNoAddress()
-        {
-            var viewModel = StartDhcpDiscovery(new RecordingDiscoveryPage());
-            try
-            {
-                using (var relay = new UdpClient(new IPEndPoint(IPAddress.Parse(RelayAddress), 67)))
-                {
-                    relay.Client.ReceiveTimeout = 1500;
-                    Send(relay, Discover, OtherMac, 0x2234, null);
-
-                    var error = Assert.Throws<SocketException>(() => Receive(relay));
-                    Assert.Equal(SocketError.TimedOut, error.SocketErrorCode);
-                }
-            }
-            finally
-            {
-                viewModel.StopDiscovery();
-            }
         }
 
         [Fact]

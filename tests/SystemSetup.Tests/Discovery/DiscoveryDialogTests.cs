@@ -18,10 +18,8 @@ namespace DataONTAP.SystemSetup.Tests.Discovery
         {
             var checkedPasswords = new List<string>();
             using (var dialog = new MessageBoxWithLogin(password => { checkedPasswords.Add(password); return true; }))
-            using (var powerOn = new PowerOnForm())
             {
                 dialog.CreateControl();
-                powerOn.CreateControl();
                 Assert.Equal(DialogResult.None, dialog.Result);
                 dialog.Controls.OfType<TextBox>().Single().Text = "secret1";
 

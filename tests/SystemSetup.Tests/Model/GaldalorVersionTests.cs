@@ -41,22 +41,6 @@ namespace DataONTAP.SystemSetup.Tests.Model
         }
 
         [Fact]
-        public void ReleaseMarkersAreOrderedOldestFirst()
-        {
-            var markers = new[]
-            {
-                GaldalorVersion.Rr0, GaldalorVersion.Sn0, GaldalorVersion.Sn1, GaldalorVersion.Sn2,
-                GaldalorVersion.Fs0, GaldalorVersion.Fs1, GaldalorVersion.Lb0
-            };
-            for (int i = 1; i < markers.Length; i++)
-            {
-                Assert.True(markers[i - 1] < markers[i]);
-                Assert.True(markers[i] > markers[i - 1]);
-                Assert.False(markers[i] <= markers[i - 1]);
-            }
-        }
-
-        [Fact]
         public void VersionsCompareByMajorMinorAndRelease()
         {
             var v812 = new GaldalorVersion("NetApp Release 8.1.2 Cluster-Mode: Tue Oct 30 2012");

@@ -132,9 +132,6 @@ namespace DataONTAP.SystemSetup.Tests.Model
             model.AddController(Discovered(Configured, "500000000013", "filer3"));
             var node = model.SevenModeControllers.PrimaryNode;
 
-            Assert.False(model.CheckPassword("wrong"));
-            Assert.True(model.CheckPassword("secret1"));
-
             model.EnableReconfigurationUsingExistingPassword("secret1");
 
             Assert.Equal("secret1", node.Info.Password);

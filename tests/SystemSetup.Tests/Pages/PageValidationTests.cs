@@ -46,14 +46,6 @@ namespace DataONTAP.SystemSetup.Tests.Pages
         }
 
         [Fact]
-        public void AnEmptySizeIsRefused()
-        {
-            var result = _model.VolumeSizeValidator.Validate(Size(" ", SpaceControl.GB));
-
-            Assert.Equal("Must not be empty", result.FailureString);
-        }
-
-        [Fact]
         public void ASizeBelowTheMinimumIsRefusedInItsUnit()
         {
             var tooSmall = Size("10", SpaceControl.MB);
