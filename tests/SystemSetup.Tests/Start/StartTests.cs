@@ -57,7 +57,7 @@ namespace DataONTAP.SystemSetup.Tests.Start
         }
 
         [Fact]
-        public void CheckFirewallAddsTheProgramOnlyWhenDhcpIsBlocked()
+        public void CheckFirewallAddsNoRuleWhenDhcpIsAllowedForTheProgram()
         {
             ClearRules();
             new NetFwPolicy2().Rules.Add(new NetFwRule
