@@ -76,6 +76,22 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public long HddPhysicalBlockCount { get { return (long)HddDisks[0].DiskRaidInfo.PhysicalBlocks; } }
         public long RightSizeSectors { get { return HddDisks[0].DiskInventoryInfo.RightSizeSectors; } }
         /// <summary>
+        /// True when the aggregate has SSDs and no HDDs.
+        /// </summary>
+        public bool IsAllFlashAggregate { get { return HddDiskCount == 0 && SsdDiskCount > 0; } }
+        /// <summary>
+        /// The right-sized capacity of each HDD in bytes, as the layout sizes aggregates by it.
+        /// </summary>
+        public long HddDiskSize { get { return RightSizeSectors * HddDisks[0].DiskInventoryInfo.BytesPerSector.GetValueOrDefault(); } }
+        /// <summary>
+        /// The capacity of each SSD in bytes, as the layout sizes the flash pool by it; 0 without SSDs.
+        /// </summary>
+        public long SsdDiskSize { get { return SsdDiskCount == 0 ? 0 : Decimal.ToInt64(SsdDisks[0].DiskInventoryInfo.Capacity.GetValueOrDefault()); } }
+        /// <summary>
+        /// The SSDs are added in one RAID group (see GetSsdParityDisks), so the group holds them all.
+        /// </summary>
+        public int SsdRaidGroupSize { get { return SsdDiskCount; } }
+        /// <summary>
         /// Gets the amount of parity disks
         /// </summary>
         /// <returns></returns>
@@ -145,6 +161,14 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public int GetRaidGroupCount()
         {
             return GetRaidGroupCountInternal(HddDiskCount, HddType);
+        }
+
+        /// <summary>
+        /// One SSD RAID group when the aggregate has SSDs, none otherwise.
+        /// </summary>
+        public int GetSsdRaidGroupCount()
+        {
+            return SsdDiskCount > 0 ? 1 : 0;
         }
 
         /// <summary>

@@ -31,5 +31,29 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode {
         bool IsMinimal { get; }
         long HddPhysicalBlockCount { get; }
         string HddRaidDiskType { get; }
+        /// <summary>
+        /// True when the aggregate is made of SSDs only.
+        /// </summary>
+        bool IsAllFlashAggregate { get; }
+        /// <summary>
+        /// Capacity of each HDD, in bytes.
+        /// </summary>
+        long HddDiskSize { get; }
+        /// <summary>
+        /// Capacity of each SSD, in bytes.
+        /// </summary>
+        long SsdDiskSize { get; }
+        /// <summary>
+        /// Number of SSDs in each SSD RAID group.
+        /// </summary>
+        int SsdRaidGroupSize { get; }
+        /// <summary>
+        /// Number of HDD RAID groups.
+        /// </summary>
+        int GetRaidGroupCount();
+        /// <summary>
+        /// Number of SSD RAID groups.
+        /// </summary>
+        int GetSsdRaidGroupCount();
     }
 }
