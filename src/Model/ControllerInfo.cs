@@ -112,7 +112,11 @@ namespace DataONTAP.SystemSetup.Model
         /// it starts at the program's largest aggregate capacity; at zero no layout could be planned.
         /// </summary>
         public ulong MaximumAggregateSize { get; set; } = Helpers.MaxAggrCapacity;
-        public long MaxFlashPoolCapacity { get; set; }
+        /// <summary>
+        /// The largest flash pool the node takes. Nothing asks the controller for it either, so it
+        /// starts at the flash pool limit the disk layout plans for.
+        /// </summary>
+        public long MaxFlashPoolCapacity { get; set; } = Service.ClusterMode.ClusterDiskCounts.DefaultMaxFlashPoolCapacity;
 
         internal static bool IsEntryLevel(string model)
         {

@@ -5,6 +5,7 @@ using DataONTAP.C.Types.Aggr;
 using DataONTAP.C.Types.StorageDisk;
 using static DataONTAP.SystemSetup.Model.ClusterConfig;
 using DataONTAP.SystemSetup.Model;
+using ApiAggrAttributes = DataONTAP.Api.Cluster.Aggr.AggrAttributes;
 
 namespace DataONTAP.SystemSetup.Service.ClusterMode
 {
@@ -26,7 +27,11 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         // A valid aggregate constitues of at least 5 disks
         public const int MinAggrDisks = 5;
         // 400GB for SSD aggregate to be valid
-        public const long MaxFlashPoolCapacity = 429496729600;
+        public const long DefaultMaxFlashPoolCapacity = 429496729600;
+        /// <summary>
+        /// The largest flash pool the layout plans for: 400GB unless the caller sets the nodes' limit.
+        /// </summary>
+        public long MaxFlashPoolCapacity { get; set; } = DefaultMaxFlashPoolCapacity;
 
         // Maximum number of disks per RAID4 group
         public const int MaxRaid4SsdCount = 8;
@@ -66,6 +71,70 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             Disks = disks;
             Aggregates = aggegates;
             MaximumAggregateSize = maximumAggregateSize;
+        }
+
+        /// <summary>
+        /// Counts over the later client library's records (DataONTAP.Api disks, as DiskDetails holds
+        /// them, and aggregates), read into the disk and aggregate records the layout works on.
+        /// </summary>
+        public ClusterDiskCounts(IEnumerable<IDiskDetails> disks, IEnumerable<ApiAggrAttributes> aggregates, ulong maximumAggregateSize)
+            : this(disks.Select(ToStorageDiskInfo).ToList(), aggregates == null ? null : aggregates.Select(ToAggrAttributes).ToList(), maximumAggregateSize)
+        {
+        }
+
+        private static StorageDiskInfo ToStorageDiskInfo(IDiskDetails disk)
+        {
+            return new StorageDiskInfo
+                {
+                    DiskName = disk.Name,
+                    DiskUid = disk.Uid,
+                    DiskInventoryInfo = new DiskInventoryInfo
+                        {
+                            DiskType = disk.DiskType,
+                            BytesPerSector = disk.BytesPerSector,
+                            CapacitySectors = (long)disk.CapacitySectors.GetValueOrDefault(),
+                            RightSizeSectors = (long)disk.RightSizeSectors.GetValueOrDefault(),
+                            Capacity = disk.Capacity,
+                            Rpm = (int?)disk.Rpm
+                        },
+                    DiskOwnershipInfo = new DiskOwnershipInfo
+                        {
+                            OwnerNodeName = disk.OwnerNodeName,
+                            OwnerNodeId = disk.OwnerNodeId,
+                            DataOwner = disk.DataOwnerName
+                        },
+                    DiskRaidInfo = new DiskRaidInfo
+                        {
+                            ContainerType = disk.ContainerType,
+                            EffectiveDiskType = disk.EffectiveDiskType,
+                            Position = disk.Position,
+                            PhysicalBlocks = (long?)disk.PhysicalBlocks,
+                            DiskAggregateInfo = disk.AggregateName == null ? null : new DiskAggregateInfo { AggregateName = disk.AggregateName }
+                        }
+                };
+        }
+
+        private static AggrAttributes ToAggrAttributes(ApiAggrAttributes aggr)
+        {
+            var owner = aggr.AggrOwnershipAttributes;
+            var raid = aggr.AggrRaidAttributes;
+            var space = aggr.AggrSpaceAttributes;
+            return new AggrAttributes
+                {
+                    AggregateName = aggr.AggregateName,
+                    AggrOwnershipAttributes = owner == null ? null : new AggrOwnershipAttributes { OwnerName = owner.OwnerName, OwnerId = owner.OwnerId },
+                    AggrRaidAttributes = raid == null ? null : new AggrRaidAttributes
+                        {
+                            HasLocalRoot = raid.HasLocalRoot,
+                            HasPartnerRoot = raid.HasPartnerRoot,
+                            State = raid.State
+                        },
+                    AggrSpaceAttributes = space == null ? null : new AggrSpaceAttributes
+                        {
+                            SizeTotal = (long?)space.SizeTotal,
+                            SizeAvailable = (long?)space.SizeAvailable
+                        }
+                };
         }
 
         public ClusterDiskCounts[] GetCountsByType()
