@@ -14,7 +14,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
     /// Task for creating 64-bit aggregates and adding storage (if required)
     /// </summary>
     [Task.Id(typeof(ClusterStoragePoolConfigurationPageView), typeof(ClusterCreateAggregatesTask))]
-    public class ClusterCreateAggregatesTask : Task, ITask<ClusterContext>
+    public class ClusterCreateAggregatesTask : DiskProvisioningTaskBase, ITask<ClusterContext>
     {
         private readonly ILog _log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         public string Description
@@ -283,6 +283,24 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             // A combination matching no branch yields an empty list, which Run treats as nothing
             // to create.
             return list;
+        }
+
+        /// <summary>
+        /// The name the disk layout gives a new aggregate: "&lt;disk type&gt;_data_&lt;index&gt;", the index
+        /// counting on past the names the cluster already has (compared in lowercase); an aggregate
+        /// with a flash pool takes the "&lt;disk type&gt;_ssd" form as ClusterDiskCounts renames it.
+        /// </summary>
+        public static string GenerateAggrName(ClusterContext context, IClusterAggrParameters aggr, ref int index)
+        {
+            var existingAggrNames = (context.DiskCounts.Aggregates ?? new List<DataONTAP.C.Types.Aggr.AggrAttributes>())
+                .Select(a => a.Name.ToLowerInvariant()).ToArray();
+            string name;
+            do
+            {
+                name = aggr.HddType.ToLowerInvariant() + "_data_" + index++;
+            }
+            while (existingAggrNames.Contains(name));
+            return aggr.SsdDiskCount > 0 ? aggr.HddType.ToLowerInvariant() + "_ssd" + name.Substring(name.Length - 7) : name;
         }
 
         /// <summary>
