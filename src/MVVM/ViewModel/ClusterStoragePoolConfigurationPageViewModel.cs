@@ -426,6 +426,14 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         }
 
         /// <summary>
+        /// The options the user can choose: shown and enabled, in the page's order (None last).
+        /// </summary>
+        public List<PoolOption> GetValidOptions()
+        {
+            return GetAllOptions().Where(option => option.Visibility == Visibility.Visible && option.Enabled).ToList();
+        }
+
+        /// <summary>
         /// One selectable layout choice. It holds the per-node layouts, the label and message, and
         /// its selection, visibility and enabled state.
         /// </summary>
@@ -546,6 +554,25 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             {
                 get { return _unassignedDiskLayout; }
                 set { ChangeProperty(ref _unassignedDiskLayout, value, () => UnassignedDiskLayout); }
+            }
+
+            /// <summary>
+            /// The layouts shown under the option, one row each: the first node, the second node,
+            /// then the unassigned disks (those that are set).
+            /// </summary>
+            public List<Layout> Layouts
+            {
+                get
+                {
+                    var layouts = new List<Layout>();
+                    if (Node1DiskLayout != null)
+                        layouts.Add(new Layout(this, Node1DiskLayout, true));
+                    if (Node2DiskLayout != null)
+                        layouts.Add(new Layout(this, Node2DiskLayout, false));
+                    if (UnassignedDiskLayout != null)
+                        layouts.Add(new Layout(this, UnassignedDiskLayout, "Unassigned disks"));
+                    return layouts;
+                }
             }
 
             private string _radioText;

@@ -1,4 +1,5 @@
 using System.Windows;
+using DataONTAP.SystemSetup.MVVM.Framework;
 using DataONTAP.SystemSetup.Service.ClusterMode;
 
 namespace DataONTAP.SystemSetup.MVVM.ViewModel
@@ -12,7 +13,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
     /// <summary>
     /// Used for the unassigned disks row: the caller supplies the label and no top margin is added.
     /// </summary>
-    public Layout(PoolOption parentViewModel, IClusterDiskLayout layout, string name)
+    public Layout(ViewModelBase parentViewModel, IClusterDiskLayout layout, string name)
     {
       ParentViewModel = parentViewModel;
       DiskLayout = layout;
@@ -23,7 +24,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
     /// <summary>
     /// Node row, named after the node; isFirstItem adds an 8 unit top margin to separate HA units.
     /// </summary>
-    public Layout(PoolOption parentViewModel, IClusterDiskLayout layout, bool isFirstItem)
+    public Layout(ViewModelBase parentViewModel, IClusterDiskLayout layout, bool isFirstItem)
     {
       ParentViewModel = parentViewModel;
       DiskLayout = layout;
@@ -34,6 +35,6 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
     public IClusterDiskLayout DiskLayout { get; set;}
     public Thickness NodeMargin { get; set; }
     public string Name { get; set; }
-    public PoolOption ParentViewModel { get; set; }
+    public ViewModelBase ParentViewModel { get; set; }
   }
 }
