@@ -55,6 +55,7 @@ namespace DataONTAP.SystemSetup
                                       new ControllerInfo
                                           {
                                               IsClusterMode = true,
+                                              Name = String.Format("{0}{1}", prefix, index),
                                               SerialNumber = "SerialNumber" + index,
                                               SystemID = "SystemId" + prefix + index,
                                               PartnerSystemId = "SystemId" + prefix + partnerIndex,
