@@ -245,7 +245,7 @@ namespace DataONTAP.SystemSetup.Demo
         public void SetupViewModels()
         {
             SystemSetupWizardViewModel = new SystemSetupWizardViewModel();
-            SystemSetupWizardViewModel.SetClustered(true, false);
+            SystemSetupWizardViewModel.SetClustered(true);
             SystemSetupWizardViewModel.RebuildSequenceMap();
              
             SystemSetupWizardModel = SystemSetupWizardViewModel.SystemSetupWizardModel;
@@ -371,11 +371,11 @@ namespace DataONTAP.SystemSetup.Demo
             Aggregates.Clear();
             ClusterContext context = SystemSetupWizardModel.ClusterNodes;
             var tasks = new ClusterCreateAggregatesTask();
-			List<PoolOption> validOptions = ClusterStoragePoolConfigurationPageViewModel.GetValidOptions();
+			List<ClusterStoragePoolConfigurationPageViewModel.PoolOption> validOptions = ClusterStoragePoolConfigurationPageViewModel.GetValidOptions();
 			// The last valid pool option is left out of the list. An empty validOptions would make
 			// Last() throw here.
 			validOptions.Remove(validOptions.Last());
-            foreach (PoolOption validOption in validOptions)
+            foreach (ClusterStoragePoolConfigurationPageViewModel.PoolOption validOption in validOptions)
             {
                 // Aggregate numbering restarts for each pool option, and GenerateAggrName advances
                 // the shared index across nodes.
