@@ -30,6 +30,15 @@ namespace DataONTAP.SystemSetup
         }
 
         /// <summary>
+        /// Parses a whole number; 0 for null or other text.
+        /// </summary>
+        public static int ToInt(this string value)
+        {
+            int number;
+            return int.TryParse(value, out number) ? number : 0;
+        }
+
+        /// <summary>
         /// Joins the items' texts with the separator, e.g. a, b with ", " gives "a, b".
         /// </summary>
         public static string StringJoin<T>(this IEnumerable<T> values, string separator)

@@ -26,6 +26,9 @@ namespace DataONTAP.SystemSetup.Model
             // DnsServers starts as an empty list rather than null, although the setter still
             // allows null, which HasDnsServer handles.
             DnsServers = new List<IPAddress>();
+            Subnets = new List<Subnet>();
+            IscsiAccessNetworks = new List<Subnet>();
+            InUseAddresses = new List<IPAddress>();
 
             PoolOptions = StorageProvisioningOptions.None;
 
@@ -85,6 +88,22 @@ namespace DataONTAP.SystemSetup.Model
         public bool AutoSupportIsEnabled { get; set; }
 
         public string ManagementFailoverGroup { get; set; }
+
+        /// <summary>
+        /// The networks of the subnet-based pages: each names its roles, address ranges and ports.
+        /// </summary>
+        public List<Subnet> Subnets { get; set; }
+        public List<Subnet> IscsiAccessNetworks { get; set; }
+        public Subnet DefaultDataManagementNetwork { get; set; }
+        /// <summary>
+        /// Addresses the cluster already uses; addresses taken from the subnets' ranges are added.
+        /// </summary>
+        public List<IPAddress> InUseAddresses { get; set; }
+        public string ManagementPort { get; set; }
+        public bool ConfigureServiceProcessor { get; set; }
+        public string NtpServerMain { get; set; }
+        public string NtpServerAlternate { get; set; }
+        public bool CreateVserver { get; set; }
 
         /// <summary>
         /// True only when at least one entry is a non-empty address; a list holding only empty

@@ -34,5 +34,10 @@ namespace DataONTAP.SystemSetup.Model
 	    /// True when the user chose not to create a storage pool.
 	    /// </summary>
 	    bool NoPoolConfigured { get; set; }
+
+	    /// <summary>
+	    /// True when the user chose not to create a storage virtual machine.
+	    /// </summary>
+	    bool SkipVserverConfiguration { get; set; }
     }
 }

@@ -328,7 +328,7 @@ namespace DataONTAP.SystemSetup.Model
          return (MtuSize != MtuSizeInfo);
       }
 
-      public NetPortInfo GetFirstAvailableDataPort(ClusterContext context, string nodeName)
+      public NetPortInfo GetFirstAvailableDataPort(ClusterContext context, string nodeName = null)
       {
          // An empty node name searches operational data ports on every node.
          var dataPorts = context.Service.Net.GetDataPorts(onlyConnected: true).Where(p => string.IsNullOrEmpty(nodeName) || p.Node == nodeName);

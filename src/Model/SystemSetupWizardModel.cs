@@ -54,6 +54,7 @@ namespace DataONTAP.SystemSetup.Model
         public SpaceSizeValidator VolumeSizeValidator { get; private set; }
 
         public bool NoPoolConfigured { get; set; }
+        public bool SkipVserverConfiguration { get; set; }
 
         /// <summary>
         /// Logs on with the discovered password and reads where the controller sits: ChassisId is

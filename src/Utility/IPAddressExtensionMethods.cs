@@ -31,5 +31,14 @@ namespace DataONTAP.SystemSetup.Utility
         {
             return IPAddressUtils.GetNetworkAddress(address, mask);
         }
+
+        /// <summary>
+        /// True when this address lies in the same subnet as the other under the mask (an IPv6
+        /// mask stands for the prefix length).
+        /// </summary>
+        public static bool WithinSubnet(this IPAddress address, IPAddress other, IPAddress mask)
+        {
+            return IPAddressUtils.GetSubnet(address, mask).Equals(IPAddressUtils.GetSubnet(other, mask));
+        }
     }
 }

@@ -381,6 +381,13 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             }
             return null;
         }
+        /// <summary>
+        /// The temporary management LIF that moves control while the management LIFs change.
+        /// </summary>
+        public static bool IsAutoNodeManagementLif(string interfaceName)
+        {
+            return interfaceName == "mgmt_auto";
+        }
         private string ListToString(IEnumerable<NetInterfaceInfo> list)
         {
             return string.Join(Environment.NewLine, list.Select(iface => string.Format("{0}.{1} ({2})", iface.HomeNode, (string)iface.InterfaceName, (string)iface.Address.ToString())).ToArray());

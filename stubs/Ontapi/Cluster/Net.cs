@@ -41,6 +41,7 @@ namespace DataONTAP.C.Types.Net
         public string RoutingGroupName { get; set; }
         public string[] DataProtocols { get; set; }
         public bool? IsIpv4LinkLocal { get; set; }
+        public string SubnetName { get; set; }
     }
 
     public class RoutingGroupRouteInfo : NaSerializable
