@@ -12,6 +12,16 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
         private bool? _dialogResult;
         private ICommand _cancelCommand;
 
+        public DialogViewModelBase()
+        { }
+
+        /// <summary>
+        /// A dialog shown as one of several siblings passes its index on to the validation base.
+        /// </summary>
+        public DialogViewModelBase(int index)
+            : base(index)
+        { }
+
         public bool? DialogResult
         {
             get { return _dialogResult; }

@@ -46,6 +46,24 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
         }
 
         public ValidatingViewModelBase ParentViewModel { get { return this.ViewModel.ParentViewModel ?? this.ViewModel; } }
+
+        /// <summary>
+        /// The page the property belongs to: the top of its view model's parent chain (a range's
+        /// network's page), or null when that is no setup page.
+        /// </summary>
+        public ViewModel.SystemSetupPageViewModel MasterViewModel
+        {
+            get
+            {
+                var viewModel = this.ViewModel;
+                while (viewModel.ParentViewModel != null)
+                {
+                    viewModel = viewModel.ParentViewModel;
+                }
+                return viewModel as ViewModel.SystemSetupPageViewModel;
+            }
+        }
+
         public String DisplayName { get { return String.Format(this.DisplayFormat, this.ViewModel.Index); } }
         public String Name { get; set; }
         public String DisplayFormat { get; set; }

@@ -15,6 +15,8 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         private string _model;
         private string _serialNumber;
         private IPAddress _ipAddress;
+        private object _nodeMargin;
+        private bool _isMultiNode;
 
         /// <summary>
         /// The index is one-based and appears in the label, e.g. 1 gives "Node 1".
@@ -69,6 +71,32 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             set { ChangeProperty(ref _serialNumber, value, () => SerialNumber); }
         }
 
+        /// <summary>
+        /// The space around the row that sets the nodes of one HA pair apart from the next pair.
+        /// Held as an object so the row, which the validation rules also use, loads without WPF.
+        /// </summary>
+        public System.Windows.Thickness NodeMargin
+        {
+            get { return _nodeMargin is System.Windows.Thickness ? (System.Windows.Thickness)_nodeMargin : new System.Windows.Thickness(); }
+            set { ChangeProperty(ref _nodeMargin, (object)value); }
+        }
+
+        /// <summary>
+        /// True when the cluster has more than one HA pair.
+        /// </summary>
+        public bool IsMultiNode
+        {
+            get { return _isMultiNode; }
+            set { ChangeProperty(ref _isMultiNode, value, () => IsMultiNode); }
+        }
+
+        /// <summary>
+        /// Tells the view and the validation rules again that the node name may have changed.
+        /// </summary>
+        public void UpdateNodeName()
+        {
+            RaisePropertyChanged(() => NodeName);
+        }
 
         public string Label
         {

@@ -78,6 +78,24 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         }
         #endregion
 
+        /// <summary>
+        /// False while the page fills its fields on its first activation, before its validation
+        /// is set up; true on every later visit.
+        /// </summary>
+        public bool AllowValidation
+        {
+            get { return WasActivated; }
+        }
+
+        /// <summary>
+        /// True once the cluster has been created: the pages before it can no longer be gone back
+        /// to.
+        /// </summary>
+        public bool CannotQuit()
+        {
+            return SystemSetupWizardModel.ClusterNodes.IsClusterCreated;
+        }
+
         public virtual void SaveConfigurationData() { }
         public virtual void PopulateView() { }
     }
