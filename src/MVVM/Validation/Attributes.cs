@@ -146,7 +146,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
 
             var sb = new System.Text.StringBuilder();
 
-            var groupName = GroupName(property);
+            var groupName = GroupName;
             var group = viewModel.ParentViewModel.ValidationGroups[groupName];
 
             var addresses = new Dictionary<ValidationProperty, System.Net.IPAddress>();

@@ -39,7 +39,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
 
             var fs = subnet.PageViewModel;
 
-            var group = GroupName(property);
+            var group = GroupName;
             var validationGroup = fs.ValidationGroups[group];
 
             // The range itself is excluded by equality, so only other ranges count; invalid ones

@@ -1,4 +1,5 @@
 using DataONTAP.SystemSetup.MVVM.ViewModel;
+using DataONTAP.SystemSetup.Utility;
 using System;
 using System.Net.Sockets;
 using WinDHCP.Library;
@@ -89,7 +90,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
                 // subtraction wraps to ulong.MaxValue.
                 var _end = start.Add(max - 1);
 
-                if(!_end.WithinSubnet())
+                if(!_end.WithinSubnet(start, mask))
                 {
                     Error = string.Format("{0} results in IP addresses not within the subnet defined by IPv6 Prefix Length", Helpers.DisplayName(property, true, true));
                     return false;

@@ -108,7 +108,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
                 }
             }
 
-            string groupName = GroupName(property);
+            string groupName = GroupName;
 
             // Ranges belong to a child view model, so the group is looked up on the parent when
             // there is one.

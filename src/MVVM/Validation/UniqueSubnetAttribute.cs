@@ -26,7 +26,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
                 return true;
             }
 
-            var groupName = GroupName(property);
+            var groupName = GroupName;
 
             var group = property.ParentViewModel.ValidationGroups[groupName];
 

@@ -144,6 +144,116 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             return tasks;
         }
 
+        /// <summary>
+        /// The subnet-based wizard's cluster page: the cluster is created under its name, password
+        /// and base licence, then the ports, interfaces and service processors the networks page
+        /// works from are read.
+        /// </summary>
+        public TaskRunner<ClusterContext> CreateFullSteamClusterFlow()
+        {
+            TaskRunner<ClusterContext> tasks = CreateTaskRunner(FullSteamClusterPageViewModel.TitleCluster);
+
+            tasks.AddTasks(
+                new ClusterConfigure2NodeSwitchlessTask(),
+                new FullSteamReroleStandaloneClusterPortsTask(),
+                new ClusterSetAdminPasswordTask(),
+                new ClusterCreateTask(),
+                new ClusterJoinTask(),
+                new ClusterEnableAdminSshTask(),
+                new ClusterNodeNameTask(),
+                new ClusterConfigureHaTask(),
+                new ClusterSetTimeZoneTask(),
+                new ClusterSetTimeTask(),
+                new ClusterEndConsoleSetupTask(),
+                new ClusterQueryNodeInfoTask(),
+                new ClusterGetDiskCountsTask("Initial disk layout:"),
+                new ClusterAddLicenseKeysTask(),
+                new ClusterQueryLicensesTask(),
+                new ClusterQueryPortsTask(),
+                new ClusterGetNetworkAddressesTask(),
+                new ClusterServiceProcessorIPaddresses());
+
+            return tasks;
+        }
+
+        /// <summary>
+        /// The subnet-based wizard's networks page: DNS and the service processor on the
+        /// management network.
+        /// </summary>
+        public TaskRunner<ClusterContext> CreateFullSteamNetworksFlow()
+        {
+            TaskRunner<ClusterContext> tasks = CreateTaskRunner(FullSteamNetworksPageViewModel.TitleNetworks);
+
+            tasks.AddTasks(
+                new ClusterGetNetworkAddressesTask(),
+                new ClusterConfigureDnsTask(),
+                new ClusterServiceProcessorIPaddresses(),
+                new ClusterConfigureServiceProcessor(),
+                new FullSteamServiceProcessorsTask(),
+                new ClusterWriteNetworkEmsMessageTask());
+
+            return tasks;
+        }
+
+        /// <summary>
+        /// The subnet-based wizard's storage virtual machine page. The machine gets an address of
+        /// its default network, whose gateway must answer before the machine and its interface are
+        /// created. Skipping it ends the wizard, so only the support test runs.
+        /// </summary>
+        public TaskRunner<ClusterContext> CreateFullSteamVirtualMachineFlow(bool createVserver)
+        {
+            TaskRunner<ClusterContext> tasks = CreateTaskRunner(FullSteamSvmConfigurationPageViewModel.TitleFullSteamSvmConfigurationPage);
+
+            if (!createVserver)
+            {
+                tasks.AddTasks(SummaryTasks());
+                return tasks;
+            }
+
+            tasks.AddTasks(
+                new FullSteamVserverNetworkingDeleteTask(),
+                new ClusterGetNetworkAddressesTask(),
+                new FullSteamVserverNetworkingChooseIpTask(),
+                new ClusterPingWindowsVserverTask(null),
+                new PingGatewayFullSteamTask(),
+                new ClusterCreateVserverTask(),
+                new ClusterSetVserverAuthTask(),
+                new FullSteamVserverNetworkingCreateTask(),
+                new ClusterPingOnTapVserverTask(),
+                new ClusterConfigureVserverDnsTask(),
+                new ClusterWriteVserverEmsMessageTask());
+
+            return tasks;
+        }
+
+        /// <summary>
+        /// The subnet-based wizard's protocols page: as CreateProtocolFlow, with the iSCSI
+        /// interfaces taken from the iSCSI access networks.
+        /// </summary>
+        public TaskRunner<ClusterContext> CreateFullSteamProtocolFlow()
+        {
+            TaskRunner<ClusterContext> tasks = CreateTaskRunner(FullSteamProtocolsPageViewModel.TitleFullSteamProtocolsPage);
+
+            tasks.AddTasks(
+                new ClusterValidateCapacityTask(),
+                new ClusterConfigureCifsTask(),
+                new ClusterConfigureNfsTask(),
+                new ClusterConfigureIscsiTask(),
+                new FullSteamDeleteIscsiLifsTask(),
+                new ClusterGetNetworkAddressesTask(),
+                new FullSteamConfigureIscsiLifsTask(),
+                new ClusterCifsShareTask(),
+                new ClusterNfsExportTask(),
+                new ClusterIscsiVolumeTask(),
+                new ClusterCreateDedupScheduleTask(),
+                new ClusterWriteProtocolsEmsMessageTask(),
+                new ClusterWriteSummaryEmsMessageTask());
+
+            tasks.AddTasks(SummaryTasks());
+
+            return tasks;
+        }
+
         private static TaskRunner<ClusterContext> CreateTaskRunner(string title)
         {
             // Every runner gets the failure-logging completion task, so each flow ends by logging

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
@@ -25,6 +26,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         private bool _autoSupportIsEnabled;
         private Visibility _warningVisibility;
         private bool _isClustered;
+        private ObservableCollection<EmailAddressViewModel> _emailAddresses = new ObservableCollection<EmailAddressViewModel>();
 
         public ClusterLicensesViewModel ClusterLicenseViewModel { get; private set; }
 
@@ -103,6 +105,44 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         {
             get { return _isClustered; }
             set { ChangeProperty(ref _isClustered, value, () => IsClustered); }
+        }
+
+        /// <summary>
+        /// The e-mail address rows, each validated as a child of this page.
+        /// </summary>
+        public ObservableCollection<EmailAddressViewModel> EmailAddresses
+        {
+            get { return _emailAddresses; }
+            set { ChangeProperty(ref _emailAddresses, value, () => EmailAddresses); }
+        }
+
+        /// <summary>
+        /// Adds a row holding the address; null gives an empty row for the user to fill in.
+        /// </summary>
+        public void AddEmail(string emailAddress)
+        {
+            EmailAddresses.Add(new EmailAddressViewModel(this, EmailAddresses.Count + 1) { EmailAddress = emailAddress });
+            UpdateEmailAddresses();
+        }
+
+        public void RemoveEmail(EmailAddressViewModel email)
+        {
+            EmailAddresses.Remove(email);
+            UpdateEmailAddresses();
+        }
+
+        /// <summary>
+        /// Renumbers the rows so their validation names stay distinct, marks a single row as the
+        /// only one, and collects the rows' validation again.
+        /// </summary>
+        private void UpdateEmailAddresses()
+        {
+            for (int i = 0; i < EmailAddresses.Count; i++)
+            {
+                EmailAddresses[i].Index = i + 1;
+                EmailAddresses[i].IsTheOnlyOne = EmailAddresses.Count == 1;
+            }
+            UpdateValidationProperties();
         }
 
         public override string Name

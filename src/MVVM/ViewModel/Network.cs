@@ -100,7 +100,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
             ServiceProcessorStatus = "Service processor";
         }
 
-        public Network(FullSteamNetworksPageViewModel parentViewModel, int index, ClusterContext context, Subnet subnet, string managementPort)
+        public Network(FullSteamNetworksPageViewModel parentViewModel, int index, ClusterContext context, Model.Subnet subnet, string managementPort)
             : this(parentViewModel, index, context)
         {
             AddressFamily = (subnet == null) ? AddressFamily : subnet.AddressFamily;
@@ -223,7 +223,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         public FullSteamNetworksPageViewModel PageViewModel { get; set; }
 
-        public Subnet Subnet { get; set; }
+        public Model.Subnet Subnet { get; set; }
 
         public ClusterContext Context { get; set; }
 
