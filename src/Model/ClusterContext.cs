@@ -82,10 +82,6 @@ namespace DataONTAP.SystemSetup.Model
 
         public bool IsClusterCreated { get; set; }
         public string TimeZone { get; set; }
-        public bool IsNtpConfigured { get; set; }
-        public string NtpServerPreferred { get; set; }
-        public string NtpServerAlternate { get; set; }
-        public bool DisksPreassigned { get; set; }
         public List<NetInterfaceInfo> NetInterfaces { get; set; }
 
         public List<LicenseV2Info> AppliedLicenses { get; set; }
@@ -100,9 +96,6 @@ namespace DataONTAP.SystemSetup.Model
                    && LicenseStatuses.Any(status => string.Equals(status.Package, package, StringComparison.OrdinalIgnoreCase)
                                                     && status.Method != "none");
         }
-
-        public bool AutoSupportConfigurationsChanged { get; set; }
-        public bool EmsConfigurationsChanged { get; set; }
 
         public string VserverName { get; set; }
         public string VserverLifName { get; set; }
@@ -148,14 +141,9 @@ namespace DataONTAP.SystemSetup.Model
             DiskCounts = null;
             IsClusterCreated = false;
             TimeZone = null;
-            IsNtpConfigured = false;
-            NtpServerPreferred = NtpServerAlternate = null;
-            DisksPreassigned = false;
             NetInterfaces = null;
             AppliedLicenses = null;
             LicenseStatuses = null;
-            AutoSupportConfigurationsChanged = false;
-            EmsConfigurationsChanged = false;
             VserverName = null;
             VserverLifName = null;
             IsVserverCreated = false;

@@ -102,11 +102,9 @@ namespace DataONTAP.SystemSetup.Model
 
         public string NodeVserverName { get; set; }
         public string NodeManagementLifVserver { get; set; }
-        public string NodeManagementLifName { get; set; }
         public string ClusterPortVserver { get; set; }
         public string PreferredManagementPort { get; set; }
         public bool LifForceSubnetAssociation { get; set; }
-        public bool NeedNodeMgmtRoutes { get; set; }
         /// <summary>
         /// The largest aggregate the disk layout plans for. Nothing asks the controller for it, so
         /// it starts at the program's largest aggregate capacity; at zero no layout could be planned.

@@ -42,21 +42,10 @@ namespace DataONTAP.SystemSetup.Model {
         }
 
         /// <summary>
-        /// Converts the values written by the template to text in the culture of FormatProvider.
+        /// Converts the values written by the template to text in the invariant culture.
         /// </summary>
         public class ToStringInstanceHelper {
-            private IFormatProvider _formatProvider = System.Globalization.CultureInfo.InvariantCulture;
-
-            public IFormatProvider FormatProvider {
-                get {
-                    return _formatProvider;
-                }
-                set {
-                    if (value != null) {
-                        _formatProvider = value;
-                    }
-                }
-            }
+            private readonly IFormatProvider _formatProvider = System.Globalization.CultureInfo.InvariantCulture;
 
             /// <summary>
             /// A value that cannot be formatted with a culture is written as its ToString(); a

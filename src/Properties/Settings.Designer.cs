@@ -63,18 +63,6 @@ namespace DataONTAP.SystemSetup.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool Allow7ModeReconfiguration {
-            get {
-                return ((bool)(this["Allow7ModeReconfiguration"]));
-            }
-            set {
-                this["Allow7ModeReconfiguration"] = value;
-            }
-        }
-        
-        [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool ValidateClusterSwitches {
             get {

@@ -18,13 +18,11 @@ namespace DataONTAP.SystemSetup.Service
 		/// The releases the callers test against, oldest first: each later marker is a later
 		/// release.
 		/// </summary>
-		public static readonly GaldalorVersion Rr0 = new GaldalorVersion("8.1.0");
 		public static readonly GaldalorVersion Sn0 = new GaldalorVersion("8.2.0");
 		public static readonly GaldalorVersion Sn1 = new GaldalorVersion("8.2.1");
 		public static readonly GaldalorVersion Sn2 = new GaldalorVersion("8.2.2");
 		public static readonly GaldalorVersion Fs0 = new GaldalorVersion("8.3.0");
 		public static readonly GaldalorVersion Fs1 = new GaldalorVersion("8.3.1");
-		public static readonly GaldalorVersion Lb0 = new GaldalorVersion("9.0.0");
         private readonly Regex _versionRegex = new Regex(@"(?<major>\d+)\.(?<minor>\d+)(\.(?<release>\d+))?(?:\.(?<build>\d+))?(?<info>\S*)");
 
 		public GaldalorVersion( string versionText )

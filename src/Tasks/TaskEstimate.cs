@@ -24,11 +24,6 @@ namespace DataONTAP.SystemSetup.Tasks
         /// </summary>
         public TimeSpan? Duration { get; private set; }
 
-        public bool IsUnknown
-        {
-            get { return !Duration.HasValue; }
-        }
-
         public static TaskEstimate FromSeconds(double seconds)
         {
             return FromTimeSpan(TimeSpan.FromSeconds(seconds));

@@ -36,20 +36,6 @@ namespace WinDHCP.Library
             return a != null && b != null && a.AddressFamily == b.AddressFamily;
         }
 
-        /// <summary>"ipv4" or "ipv6" (any case) as the socket address family.</summary>
-        public static AddressFamily ToAddressFamilyEnum(string addressFamily)
-        {
-            switch ((addressFamily ?? string.Empty).Trim().ToLowerInvariant())
-            {
-                case "ipv4":
-                    return AddressFamily.InterNetwork;
-                case "ipv6":
-                    return AddressFamily.InterNetworkV6;
-                default:
-                    return AddressFamily.Unknown;
-            }
-        }
-
         /// <summary>Numeric order; an IPv4 address sorts before an IPv6 one.</summary>
         public static int Compare(IPAddress a, IPAddress b)
         {

@@ -86,10 +86,4 @@ namespace DataONTAP.Api.Cluster.Net
         public string Subnet { get; set; }
         public IpRange[] IpRanges { get; set; }
     }
-
-    /// <summary>The role names an interface carries.</summary>
-    public static class NetInterfaceRole
-    {
-        public const string DataRole = "data";
-    }
 }

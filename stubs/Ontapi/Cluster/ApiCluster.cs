@@ -69,7 +69,6 @@ namespace DataONTAP.Api.Cluster.ServiceProcessor
         public string Dhcp { get; set; }
         public string SubnetName { get; set; }
         public IpAddress IpAddress { get; set; }
-        public string AddressType { get; set; }
         public bool? IsEnabled { get; set; }
     }
 
@@ -117,7 +116,6 @@ namespace DataONTAP.Api.Cluster.StorageInitiator
     public class DiskPathInfo : NaSerializable
     {
         public string Node { get; set; }
-        public string InitiatorPort { get; set; }
         public string DiskName { get; set; }
     }
 }

@@ -11,9 +11,6 @@ namespace DataONTAP.C.Types.Cluster
     {
         public string ClusterName { get; set; }
         public string ClusterSerialNumber { get; set; }
-        public string ClusterUuid { get; set; }
-        public string ClusterLocation { get; set; }
-        public string ClusterContact { get; set; }
     }
 }
 
@@ -40,7 +37,6 @@ namespace DataONTAP.C.Types.System
         public string NodeSerialNumber { get; set; }
         public string NodeModel { get; set; }
         public string NodeSystemId { get; set; }
-        public string NodeUuid { get; set; }
         public string ProductVersion { get; set; }
         public bool? IsNodeHealthy { get; set; }
         public bool? IsEpsilonNode { get; set; }

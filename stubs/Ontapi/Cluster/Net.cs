@@ -19,7 +19,6 @@ namespace DataONTAP.C.Types.Net
         public string PortType { get; set; }
         public string OperationalSpeed { get; set; }
         public string AdministrativeStatus { get; set; }
-        public string IfgrpPort { get; set; }
     }
 
     public class NetInterfaceInfo : NaSerializable

@@ -53,7 +53,6 @@ namespace DataONTAP.Types.Lun
     public class InitiatorGroupInfo : GaldaLor.Ontapi.NaSerializable
     {
         public string InitiatorGroupName { get; set; }
-        public string InitiatorGroupType { get; set; }
     }
 }
 

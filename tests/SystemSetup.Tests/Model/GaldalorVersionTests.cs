@@ -41,32 +41,16 @@ namespace DataONTAP.SystemSetup.Tests.Model
         }
 
         [Fact]
-        public void ReleaseMarkersAreOrderedOldestFirst()
-        {
-            var markers = new[]
-            {
-                GaldalorVersion.Rr0, GaldalorVersion.Sn0, GaldalorVersion.Sn1, GaldalorVersion.Sn2,
-                GaldalorVersion.Fs0, GaldalorVersion.Fs1, GaldalorVersion.Lb0
-            };
-            for (int i = 1; i < markers.Length; i++)
-            {
-                Assert.True(markers[i - 1] < markers[i]);
-                Assert.True(markers[i] > markers[i - 1]);
-                Assert.False(markers[i] <= markers[i - 1]);
-            }
-        }
-
-        [Fact]
         public void VersionsCompareByMajorMinorAndRelease()
         {
             var v812 = new GaldalorVersion("NetApp Release 8.1.2 Cluster-Mode: Tue Oct 30 2012");
-            Assert.True(v812 >= GaldalorVersion.Rr0);
+            Assert.True(v812 >= new GaldalorVersion("8.1.0"));
             Assert.True(v812 < GaldalorVersion.Sn0);
             Assert.True(new GaldalorVersion("8.2.1") >= GaldalorVersion.Sn1);
             Assert.True(new GaldalorVersion("8.2.1") <= GaldalorVersion.Sn1);
-            Assert.True(new GaldalorVersion("8.0.5") < GaldalorVersion.Rr0);
-            Assert.True(new GaldalorVersion("10.0") >= GaldalorVersion.Lb0);
-            Assert.True((GaldalorVersion)null < GaldalorVersion.Rr0);
+            Assert.True(new GaldalorVersion("8.0.5") < new GaldalorVersion("8.1.0"));
+            Assert.True(new GaldalorVersion("10.0") >= GaldalorVersion.Fs0);
+            Assert.True((GaldalorVersion)null < GaldalorVersion.Fs0);
         }
     }
 }
