@@ -19,7 +19,6 @@ namespace DataONTAP.C.Types.Net
         public string PortType { get; set; }
         public string OperationalSpeed { get; set; }
         public string AdministrativeStatus { get; set; }
-        public string IfgrpPort { get; set; }
     }
 
     public class NetInterfaceInfo : NaSerializable
@@ -41,6 +40,7 @@ namespace DataONTAP.C.Types.Net
         public string RoutingGroupName { get; set; }
         public string[] DataProtocols { get; set; }
         public bool? IsIpv4LinkLocal { get; set; }
+        public string SubnetName { get; set; }
     }
 
     public class RoutingGroupRouteInfo : NaSerializable
