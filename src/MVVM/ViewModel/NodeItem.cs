@@ -15,7 +15,6 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
         private string _model;
         private string _serialNumber;
         private IPAddress _ipAddress;
-        private object _nodeMargin;
         private bool _isMultiNode;
 
         /// <summary>
@@ -73,13 +72,8 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
 
         /// <summary>
         /// The space around the row that sets the nodes of one HA pair apart from the next pair.
-        /// Held as an object so the row, which the validation rules also use, loads without WPF.
         /// </summary>
-        public System.Windows.Thickness NodeMargin
-        {
-            get { return _nodeMargin is System.Windows.Thickness ? (System.Windows.Thickness)_nodeMargin : new System.Windows.Thickness(); }
-            set { ChangeProperty(ref _nodeMargin, (object)value); }
-        }
+        public System.Windows.Thickness NodeMargin { get; set; }
 
         /// <summary>
         /// True when the cluster has more than one HA pair.

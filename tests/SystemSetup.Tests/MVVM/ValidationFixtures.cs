@@ -8,17 +8,17 @@ namespace DataONTAP.SystemSetup.Tests.MVVM
 {
     /// <summary>
     /// A root view model carrying the rules of the management network and protocols pages (the
-    /// page classes themselves hold WPF-typed fields and do not load under Mono), with the
-    /// program's NodeItem rows as children.
+    /// page classes themselves hold WPF-typed fields and do not load under Mono), with node rows
+    /// as children.
     /// </summary>
     public class NetworkForm : ValidatingViewModelBase
     {
         public NetworkForm()
         {
-            NodeItems = new ObservableCollection<NodeItem>();
+            NodeItems = new ObservableCollection<NodeRow>();
         }
 
-        public ObservableCollection<NodeItem> NodeItems { get; set; }
+        public ObservableCollection<NodeRow> NodeItems { get; set; }
 
         [Keywords("cluster", "local", "localhost", "vserver")]
         [DisplayName("Cluster name")]
@@ -123,9 +123,35 @@ namespace DataONTAP.SystemSetup.Tests.MVVM
                 ShareAs = "share1",
                 SizeWindows = 1L << 30,
             };
-            form.NodeItems.Add(new NodeItem(1) { ParentViewModel = form, NodeName = "cl1-01", IpAddress = IPAddress.Parse("127.0.10.11") });
-            form.NodeItems.Add(new NodeItem(2) { ParentViewModel = form, NodeName = "cl1-02", IpAddress = IPAddress.Parse("127.0.10.12") });
+            form.NodeItems.Add(new NodeRow(1) { ParentViewModel = form, NodeName = "cl1-01", IpAddress = IPAddress.Parse("127.0.10.11") });
+            form.NodeItems.Add(new NodeRow(2) { ParentViewModel = form, NodeName = "cl1-02", IpAddress = IPAddress.Parse("127.0.10.12") });
             return form;
         }
+    }
+
+    /// <summary>
+    /// A row carrying the rules of the page's NodeItem rows (NodeItem holds a WPF-typed margin
+    /// and does not load under Mono either).
+    /// </summary>
+    public class NodeRow : ValidatingViewModelBase
+    {
+        public NodeRow(int index)
+            : base(index)
+        {
+        }
+
+        [DisplayName("Cluster node {0} name")]
+        [Required]
+        [UniqueCluster]
+        [Keywords("cluster", "local", "localhost", "vserver")]
+        [HostName(0, 47)]
+        public string NodeName { get; set; }
+
+        [DisplayName("Cluster node {0} IP address")]
+        [Required]
+        [SameSubnet("Not all IP addresses are on the same subnet as {0} ({1})")]
+        [UniqueIP]
+        [IsInUse]
+        public IPAddress IpAddress { get; set; }
     }
 }
