@@ -30,9 +30,13 @@ namespace DataONTAP.SystemSetup.MVVM.Control
         public BusySpinner()
             : base()
         {
-            // Spinning starts only on an IsEnabled change from false to true, so a control that
-            // begins enabled does not spin until it is disabled and enabled again.
+            // Spinning starts here when the control begins enabled, and again on each IsEnabled
+            // change from false to true.
             IsEnabledChanged += IsEnabledChangedHandler;
+            if (IsEnabled)
+            {
+                ControlSpinning(true);
+            }
         }
 
         private void IsEnabledChangedHandler(object sender, DependencyPropertyChangedEventArgs e)
