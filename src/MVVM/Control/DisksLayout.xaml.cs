@@ -123,11 +123,11 @@ namespace DataONTAP.SystemSetup.MVVM.Control
                 layoutControl.UpdateBinding(layoutControl.SsdParity2, diskLayout.SsdParityCount);
                 layoutControl.UpdateBinding(layoutControl.SsdSpare2, diskLayout.SsdSpareCount);
 
-                // Node1DiskLayout is read without a null check, so Node2 must not be assigned
-                // while Node1DiskLayout is null or this line throws. Node1's SSD counts are folded
+                // Node1DiskLayout may still be null here. Node1's SSD counts are folded
                 // in so that a node 2 without SSDs does not collapse headers that node 1 still
                 // needs.
-                var ssdPresent = diskLayout.SsdDataCount > 0 || diskLayout.SsdSpareCount > 0 || layoutControl.Node1DiskLayout.SsdDataCount > 0 || layoutControl.Node1DiskLayout.SsdSpareCount > 0 ? Visibility.Visible : Visibility.Collapsed;
+                var node1Layout = layoutControl.Node1DiskLayout;
+                var ssdPresent = diskLayout.SsdDataCount > 0 || diskLayout.SsdSpareCount > 0 || (node1Layout != null && (node1Layout.SsdDataCount > 0 || node1Layout.SsdSpareCount > 0)) ? Visibility.Visible : Visibility.Collapsed;
                 layoutControl.ShowHeaders(ssdPresent);
 
             }
@@ -164,10 +164,14 @@ namespace DataONTAP.SystemSetup.MVVM.Control
                 layoutControl.UpdateBinding(layoutControl.SsdParity0, 0);
                 layoutControl.UpdateBinding(layoutControl.SsdSpare0, diskLayout.SsdSpareCount);
 
-                // The shared SSD headers end up following whichever of the three properties
-                // changed last. An unassigned layout with no SSD spares collapses them even when
-                // either node has SSD data.
-                var ssdPresent = diskLayout.SsdSpareCount > 0 ? Visibility.Visible : Visibility.Collapsed;
+                // The SSD counts of both nodes are folded in so that an unassigned layout with no
+                // SSD spares does not collapse headers that either node still needs.
+                var node1Layout = layoutControl.Node1DiskLayout;
+                var node2Layout = layoutControl.Node2DiskLayout;
+                var ssdPresent = diskLayout.SsdSpareCount > 0
+                                 || (node1Layout != null && (node1Layout.SsdDataCount > 0 || node1Layout.SsdSpareCount > 0))
+                                 || (node2Layout != null && (node2Layout.SsdDataCount > 0 || node2Layout.SsdSpareCount > 0))
+                                     ? Visibility.Visible : Visibility.Collapsed;
                 layoutControl.ShowHeaders(ssdPresent);
             }
             else
