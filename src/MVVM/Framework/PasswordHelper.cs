@@ -128,8 +128,7 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
             // just refresh the current box's adorner.
             wizardViewModel.WindowKeyPressed += WizardViewModel_KeyPressed;
 
-            // AddAdorner returns null when no adorner layer exists. The later Show calls on that
-            // value then throw.
+            // AddAdorner returns null when no adorner layer exists; the handlers then skip it.
             SetPasswordAdorner(passwordBox, PasswordAdorner.AddAdorner(passwordBox, "Caps Lock is on"));
 
             SetIsWatched(passwordBox, true);
@@ -138,7 +137,7 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
         private static void WizardViewModel_KeyPressed(object sender, KeyEventArgs e)
         {
             // Key.Capital is the Caps Lock key, and the adorner is refreshed when it is released.
-            if (e.Key == Key.Capital && CurrentPasswordBox != null)
+            if (e.Key == Key.Capital && CurrentPasswordBox != null && GetPasswordAdorner(CurrentPasswordBox) != null)
             {
                 GetPasswordAdorner(CurrentPasswordBox).Show(System.Console.CapsLock);
             }
@@ -154,7 +153,10 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
                 CurrentPasswordBox = passwordBox;
                 FollowCapsLock(passwordBox);
 
-                GetPasswordAdorner(CurrentPasswordBox).Show(System.Console.CapsLock);
+                if (GetPasswordAdorner(CurrentPasswordBox) != null)
+                {
+                    GetPasswordAdorner(CurrentPasswordBox).Show(System.Console.CapsLock);
+                }
             }
         }
 
@@ -164,7 +166,10 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
             if (passwordBox != null)
             {
                 // Hides the adorner of the box losing focus, before the current box is cleared.
-                GetPasswordAdorner(CurrentPasswordBox).Show(false);
+                if (CurrentPasswordBox != null && GetPasswordAdorner(CurrentPasswordBox) != null)
+                {
+                    GetPasswordAdorner(CurrentPasswordBox).Show(false);
+                }
                 CurrentPasswordBox = null;
 
                 SetPassword(passwordBox, passwordBox.Password);
