@@ -116,9 +116,14 @@ namespace DataONTAP.SystemSetup.MVVM.Patterns
                 {
                     lock (_locker)
                     {
-                        // After one failure, every task still queued is dropped. The failed
-                        // callback is reported only for the task that threw.
+                        // After one failure, every task still queued is dropped, except a stop
+                        // marker. The failed callback is reported only for the task that threw.
+                        bool stopping = _queuedTasks.Contains(null);
                         _queuedTasks.Clear();
+                        if (stopping)
+                        {
+                            _queuedTasks.Enqueue(null);
+                        }
                     }
                     _currentDispatcher.BeginInvoke((Action) (() => _failed(task, ex)));
                 }
