@@ -22,8 +22,8 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
 
                 var domain = (string)property.GetValue();
 
-                // A null domain would throw here once an SVM name is set.
-                if (!string.IsNullOrEmpty(model.ClusterNodes.VserverName) && domain.StartsWith(model.ClusterNodes.VserverName + "."))
+                // A null domain is not compared against the SVM name.
+                if (!string.IsNullOrEmpty(model.ClusterNodes.VserverName) && domain != null && domain.StartsWith(model.ClusterNodes.VserverName + "."))
                 {
                     Error = FormatErrorMessage(model.ClusterNodes.VserverName);
                     LogValidation("Error validating ActiveDomain for {0}: {1}", property.Name, Error);
