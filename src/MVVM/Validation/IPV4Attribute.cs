@@ -21,7 +21,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
             // Surrounding spaces are forgiven before matching, though the stored value keeps them.
             value = value.Trim();
 
-            var regEx = new Regex("^(([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])\\.){3}([0-9]|[1-9][0-9]|1[0-9\u200C\u200B]{2}|2[0-4][0-9]|25[0-5])$");
+            var regEx = new Regex("^(([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])\\.){3}([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])$");
             
             if(regEx.IsMatch(value))
                 return true;
