@@ -31,11 +31,11 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
 
         public override bool IsValid(ValidationProperty property)
         {
-            // Fails, with the required check's error, when any condition property is still default
-            // even if the required check passed.
-            if (_requiredIfAllAttribute.IsValid(property) && _requiredIfAllAttribute.AllNotDefault(property))
+            // Passes without running the group check when any condition property is still default
+            // and the required check passed.
+            if (_requiredIfAllAttribute.IsValid(property))
             {
-                if (_groupAttribute.IsValid(property))
+                if (!_requiredIfAllAttribute.AllNotDefault(property) || _groupAttribute.IsValid(property))
                 {
                     return true;
                 }
