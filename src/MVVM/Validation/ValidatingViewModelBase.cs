@@ -182,10 +182,10 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
                             // which runs ValidateProperty and sets LastValidation. The read below
                             // relies on that running synchronously.
                             parentViewModel.TriggerValidation(prop);
-                            if (!String.IsNullOrEmpty(LastValidation))
+                            if (!String.IsNullOrEmpty(parentViewModel.LastValidation))
                             {
                                 if (builder.Length > 0) { builder.Append(Environment.NewLine); }
-                                builder.Append(LastValidation);
+                                builder.Append(parentViewModel.LastValidation);
                             }
                         }
                     }
