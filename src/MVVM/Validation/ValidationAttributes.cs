@@ -7,7 +7,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
     {
         /// <summary>
         /// Length is checked after the optional pattern; with no rule only the length applies. Max
-        /// 0 means no upper limit is worded in the message.
+        /// 0 means no upper limit.
         /// </summary>
         public LimitedAttribute(int min = 0, int max = 60, string rule = "", string error = "Wrong length")
             : base(string.IsNullOrEmpty(rule) ? null : new RegularExpressionAttribute(rule), error)
@@ -27,7 +27,7 @@ namespace DataONTAP.SystemSetup.MVVM.Validation
                 var val = (string)property.GetValue();
                 // Null counts as length 0, so it passes when Min is 0.
                 int len = val == null ? 0 : val.Length;
-                if ((len < Min) || (len > Max))
+                if ((len < Min) || ((Max != 0) && (len > Max)))
                 {
                     // Message wording depends on which bound is set, e.g. Min 0, Max 60 gives
                     // "must be no longer than 60 characters".
