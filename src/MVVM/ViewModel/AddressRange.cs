@@ -60,7 +60,7 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
                     RaisePropertyChanged("Comment");
                     // A gateway is suggested only for the sole range when a mask is set and no
                     // gateway was typed, so user values are never overwritten.
-                    if (_network.Ranges.Count == 1 && !string.IsNullOrEmpty(value) && !string.IsNullOrEmpty(_network.NetworkMask) && string.IsNullOrEmpty(_network.Gateway))
+                    if (_network.Ranges.Count == 1 && !string.IsNullOrWhiteSpace(value) && !string.IsNullOrEmpty(_network.NetworkMask) && string.IsNullOrEmpty(_network.Gateway))
                     {
                         IPAddress ip_Start, mask;
                         if (IPAddress.TryParse(Start.Trim(), out ip_Start) &&
@@ -167,10 +167,10 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
                 Count = "";
                 Start = "";
                 _network.Ranges.Remove(this);
-                // Indices are zero-based here while the constructor adds one; renumbering keeps
-                // them contiguous.
-                for (int i = Index; i < _network.Ranges.Count; i++)
-                    _network.Ranges[i].Index = i;
+                // List positions are zero-based and Index is one-based; renumbering keeps them
+                // contiguous.
+                for (int i = Index - 1; i < _network.Ranges.Count; i++)
+                    _network.Ranges[i].Index = i + 1;
             }
             else
             {
