@@ -244,9 +244,9 @@ namespace DataONTAP.SystemSetup.MVVM.ViewModel
                 foreach (var pair in nodePorts.Ports)
                 {
                     // The port can be missing from the node's current list, leaving port null.
-                    // IsConnected is called on it before the null check below.
+                    // A missing port counts as not connected.
                     var port = allPorts.FirstOrDefault(info => pair.Name == info.Port);
-                    var connected = port.IsConnected();
+                    var connected = port != null && port.IsConnected();
                     ScanPortsWhichAreDown(connected, pair, ref portsDown, ref portsUp);
                     // Only ports whose connected state actually changed are touched. Locked ports
                     // keep their state.
