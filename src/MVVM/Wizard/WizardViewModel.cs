@@ -313,7 +313,12 @@ namespace DataONTAP.SystemSetup.MVVM.Wizard
                     // DoBack directly, so the 500 ms guard does not drop the repeated steps.
                     while (ActiveIndex > item.Index)
                     {
+                        int before = ActiveIndex;
                         DoBack();
+                        if (ActiveIndex >= before)
+                        {
+                            break;
+                        }
                     }
                 });
                 SequenceItems.Add(new SequenceItem
