@@ -138,14 +138,17 @@ namespace DataONTAP.SystemSetup
         /// </summary>
         private void ScheduleOnce()
         {
-            if (!_running)
+            lock (_innerTimer)
             {
-                return;
-            }
+                if (!_running)
+                {
+                    return;
+                }
 
-            // One-shot scheduling: due time is the period and the inner period stays disabled, so
-            // each run must reschedule the next.
-            _innerTimer.Change(_period, _disabled);
+                // One-shot scheduling: due time is the period and the inner period stays disabled, so
+                // each run must reschedule the next.
+                _innerTimer.Change(_period, _disabled);
+            }
         }
 
         /// <summary>
