@@ -134,9 +134,10 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             int disksTodo = diskCount - raidGroupSize;
             while (disksTodo > 0)
             {
-                // Takes a full group when the remainder divides evenly, otherwise one disk fewer.
+                // Takes a full group when the remainder divides evenly, otherwise one disk fewer,
+                // never more than the disks remaining.
                 // For example, 10 remaining with size 4 adds 3, 3, then 4.
-                int add = disksTodo % raidGroupSize == 0 ? raidGroupSize : raidGroupSize - 1;
+                int add = Math.Min(disksTodo, disksTodo % raidGroupSize == 0 ? raidGroupSize : raidGroupSize - 1);
 
                 AddRaidGroup(aggrname, diskType, diskSizeInBlocks, add);
                 disksTodo = disksTodo - add;
