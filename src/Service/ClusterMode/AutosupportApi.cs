@@ -36,13 +36,13 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         }
 
         /// <summary>
-        /// Only the first configuration returned is read; nodeName does not filter the query. A
+        /// Only the configuration of the node named nodeName is read. A
         /// missing entry or null flag reads as disabled.
         /// </summary>
         public bool IsAutosupportEnabled(string nodeName)
         {
             var items = _controller.Iterator.GetItems<AutosupportConfigGetIter, AutosupportConfigInfo, AutosupportConfigGetIterResult>();
-            var item = items.FirstOrDefault();
+            var item = items.FirstOrDefault(info => info.NodeName == nodeName);
             if (item != null && item.IsEnabled != null)
             {
                 return item.IsEnabled.Value;
