@@ -15,7 +15,6 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         private bool _connected;
         private int _initialTimeout = Properties.Settings.Default.ClusterTimeoutMs;
-        private System.Threading.AutoResetEvent _dnsLookupHandle = new System.Threading.AutoResetEvent(false);
 
         static ClusteredController()
         {
@@ -67,7 +66,6 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         {
             HostName = address.ToString();
             _controller = null;
-            _dnsLookupHandle = new System.Threading.AutoResetEvent(false);
         }
 
         public bool IsSameAddress(IPAddress address)
@@ -95,12 +93,13 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         private void CheckHostname(string hostname)
         {
+            var dnsLookupHandle = new System.Threading.AutoResetEvent(false);
             var result = global::System.Net.Dns.BeginGetHostAddresses(hostname, ar => {
-                lock (_dnsLookupHandle)
+                lock (dnsLookupHandle)
                 {
-                    if (!_dnsLookupHandle.SafeWaitHandle.IsClosed)
+                    if (!dnsLookupHandle.SafeWaitHandle.IsClosed)
                     {
-                        _dnsLookupHandle.Set();
+                        dnsLookupHandle.Set();
                     }
                     else
                     {
@@ -114,10 +113,10 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                     }
                 }
             }, null);
-            var waitResult = _dnsLookupHandle.WaitOne(500);
-            lock (_dnsLookupHandle)
+            var waitResult = dnsLookupHandle.WaitOne(500);
+            lock (dnsLookupHandle)
             {
-                _dnsLookupHandle.Close();
+                dnsLookupHandle.Close();
             }
             if (waitResult)
             {
@@ -190,13 +189,13 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 {
                     throw;
                 }
+                // try again with https/http switched
+                return _TryHttp(api);
             }
             finally
             {
                 _controller.Vserver = originalVersver;
             }
-            // try again with https/http switched
-            return _TryHttp(api);
         }
 
         internal virtual T _TryInvoke<T>(GaldaLor.Ontapi.NaApi<T> api)
