@@ -146,7 +146,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 this._log.InfoFormat("The following disks remain unassigned:");
                 foreach (var d in unassigned)
                 {
-                    this._log.InfoFormat("name:{0} node:{1} container type:{2} position:{3}", d.DiskName, d.DiskOwnershipInfo.OwnerNodeName ?? "null", d.DiskRaidInfo.ContainerType ?? "null", d.DiskRaidInfo.Position ?? "null");
+                    this._log.InfoFormat("name:{0} node:{1} container type:{2} position:{3}", d.DiskName, (d.DiskOwnershipInfo != null ? d.DiskOwnershipInfo.OwnerNodeName : null) ?? "null", (d.DiskRaidInfo != null ? d.DiskRaidInfo.ContainerType : null) ?? "null", (d.DiskRaidInfo != null ? d.DiskRaidInfo.Position : null) ?? "null");
                 }
 
                 Util.Instance.ThreadSleep(TimeSpan.FromSeconds(5));
@@ -160,7 +160,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 this._log.InfoFormat("The following disks were not successfully assigned to node {0}:", nodeName);
                 foreach (var d in unassigned)
                 {
-                    this._log.InfoFormat("name:{0} node:{1} container type:{2} position:{3}", d.DiskName, d.DiskOwnershipInfo.OwnerNodeName ?? "null", d.DiskRaidInfo.ContainerType ?? "null", d.DiskRaidInfo.Position ?? "null");
+                    this._log.InfoFormat("name:{0} node:{1} container type:{2} position:{3}", d.DiskName, (d.DiskOwnershipInfo != null ? d.DiskOwnershipInfo.OwnerNodeName : null) ?? "null", (d.DiskRaidInfo != null ? d.DiskRaidInfo.ContainerType : null) ?? "null", (d.DiskRaidInfo != null ? d.DiskRaidInfo.Position : null) ?? "null");
                 }
             }
             else
