@@ -188,13 +188,12 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             };
             _controller.Invoke(call, TimeSpan.FromSeconds(30));
 
-            var iterCall = new NetInterfaceGetIter();
-            var result = _controller.Invoke(iterCall);
+            var result = _controller.Iterator.GetItems<NetInterfaceGetIter, NetInterfaceInfo, NetInterfaceGetIterResult>();
 
             // A modify call does not return the record, so interfaces are listed again. The match
             // is by vserver, home node and the new address, not by name. The result is null if no
             // interface matches.
-            return result.AttributesList.FirstOrDefault(iface => (string)iface.Vserver == vserver
+            return result.FirstOrDefault(iface => (string)iface.Vserver == vserver
                 && (string) iface.HomeNode == homeNode && (string) iface.Address == address.ToString());
         }
 
@@ -270,11 +269,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         /// </summary>
         public virtual NetInterfaceInfo[] GetInterfaces()
         {
-            // A single call returns only what the controller sends in one response.
-            var call = new NetInterfaceGetIter();
-            var result = _controller.Invoke(call);
-
-            return result.AttributesList;
+            return _controller.Iterator.GetItems<NetInterfaceGetIter, NetInterfaceInfo, NetInterfaceGetIterResult>().ToArray();
         }
 
         /// <summary>
