@@ -67,13 +67,13 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
             {
                 // Output should look like: mysetting1 = myvalue1
                 var value = result.CliOutput.Trim('\n');
-                // Output such as "mysetting1 = myvalue1" becomes " myvalue1"; the value is not
-                // trimmed, and any value holding a second '=' yields "".
+                // Output such as "mysetting1 = myvalue1" becomes "myvalue1"; any value holding a
+                // second '=' yields "".
                 var split = value.Split('=');
 
                 if(split.Length != 2) return "";
 
-                return split[1];
+                return split[1].Trim();
             }
 
             return "";
