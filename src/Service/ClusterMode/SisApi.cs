@@ -41,9 +41,8 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 Comment = comment
             };
 
-            // Sent at cluster level, unlike CreatePolicy, so the vserver argument is not used
-            // here.
-            this._controller.Invoke(api);
+            // Sent on the vserver, like CreatePolicy.
+            this._controller.InvokeOnVServer(vserver, api);
         }
 
         public bool PolicyExists(string vserver, string policyName)
