@@ -23,7 +23,7 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
             var request = new ClockSetClock
                           {
                               Time = (int)diff.TotalSeconds,
-                              IsUtcClock = false,
+                              IsUtcClock = true,
                           };
 
             _controller.Invoke(request);
@@ -34,9 +34,9 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
             var request = new ClockGetClock();
 
             var response = _controller.Invoke(request);
-            // The value is used as DateTime ticks (100 ns units). A missing value gives
-            // DateTime.MinValue.
-            return new DateTime(response.LocalTime ?? 0);
+            // The value is read as whole seconds since the Unix epoch. A missing value gives
+            // the epoch itself.
+            return DateTime.SpecifyKind(EPOC.AddSeconds(response.LocalTime ?? 0), DateTimeKind.Unspecified);
         }
 
         public void SetTimeZone(string timeZone)
