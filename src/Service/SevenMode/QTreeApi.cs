@@ -16,8 +16,9 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
         public void SetVolumeSecurity(string volume, SecurityStyle security)
         {
             // The volume name is put into a "/vol/" path without checking, and the style name is
-            // sent in lower case, so the enum names must match the CLI keywords.
-            var args = new[] { "qtree", "security", "/vol/" + volume, security.ToString().ToLower() };
+            // sent in lower case; the CLI calls the multiprotocol style mixed.
+            var style = security == SecurityStyle.multiprotocol ? "mixed" : security.ToString().ToLower();
+            var args = new[] { "qtree", "security", "/vol/" + volume, style };
             _controller.System.InvokeCli(args);
         }
 
