@@ -143,7 +143,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         private void RescanDiskOwnership(ClusterContext context, List<IClusterDiskLayout> layouts)
         {
             // short circuit if there's nothing to do
-            if (!layouts.SelectMany(l => l.DisksToAssign).Any())
+            if (!layouts.Any(l => l.DisksToAssign != null && l.DisksToAssign.Count > 0))
                 return;
 
             // A five-second wait comes before the rescan after disks are assigned.
@@ -232,7 +232,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             }
             // Two seconds base plus one per disk; for example, 10 and 6 disks to assign give 18
             // seconds.
-            int estimate = 2 + GetDiskLayouts(context).Sum(l => l.DisksToAssign.Count);
+            int estimate = 2 + GetDiskLayouts(context).Sum(l => l.DisksToAssign == null ? 0 : l.DisksToAssign.Count);
             return TaskEstimate.FromSeconds(estimate);
         }
     }
