@@ -232,6 +232,10 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
             {
                 return TaskEstimate.UnknownEstimate();
             }
+            if (context.Config.PoolOptions == ClusterConfig.StorageProvisioningOptions.ActivePassive && !context.IsTwoNodeCluster)
+            {
+                return TaskEstimate.UnknownEstimate();
+            }
             // Each aggregate costs 37 seconds plus 0.9 second per HDD; two aggregates of 20 disks
             // give 2 × (37 + 18) = 110 seconds.
             var estimate = GetDiskLayouts(context).SelectMany(l => l.AggregatesToCreate).Sum(aggr => 37 + aggr.HddDiskCount * 0.9);
