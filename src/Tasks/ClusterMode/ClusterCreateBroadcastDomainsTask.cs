@@ -332,6 +332,15 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
                         catch (Exception ex)
                         {
                             _log.Error("Unable to modify subnet", ex);
+                            // The old IP ranges were removed above, so they are added back first.
+                            if (domain.SubnetInfo.IpRanges != null)
+                            {
+                                try {
+                                    context.Service.Net.AddIpRanges(domain.Name, domain.SubnetInfo.IpRanges);
+                                } catch (Exception restoreError) {
+                                    _log.Error("Unable to restore IP ranges", restoreError);
+                                }
+                            }
                             throw;
                         }
 
@@ -347,9 +356,6 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
                         {
                             _log.Error("IP address Range is not within subnet", ex);
                             var message = String.Concat(IpRangeNotWithinSubnet.Format(domain.Name, ex.Message));
-                            // Keeps only the first 9 characters of the formatted message, dropping
-                            // the subnet name and the cluster's details.
-                            message = message.Remove(9);
                             // When the cluster error mentions the Service Processor, the user is
                             // told how to release its addresses, which stay in use for a while
                             // after removal.
@@ -561,9 +567,9 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
                     {
                         if (broadcastDomain.Mtu != null)
                         {
-                            // MTU in the plan is overwritten with the cluster's value, so later
+                            // The tracked MTU is set to the cluster's value, so later
                             // MtuSizeChanged checks compare against what is actually set.
-                            domain.MtuSize = broadcastDomain.Mtu.Value;
+                            domain.MtuSizeInfo = broadcastDomain.Mtu.Value;
                         }
                         domain.BroadcastDomainInfo = broadcastDomain;
                         domain.PortsInfo = broadcastDomain.Ports == null
