@@ -130,8 +130,16 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
                             } catch (System.Exception e) {
                                 _log.Error("Unable to Modify Subnet", e);
                                 // Any modify failure is reported as an invalid gateway. At this
-                                // point the old IP ranges have already been removed, and they are
-                                // not added back.
+                                // point the old IP ranges have already been removed, so they are
+                                // added back before returning.
+                                if (subnet.SubnetInfo.IpRanges != null)
+                                {
+                                    try {
+                                        context.Service.Net.AddIpRanges(subnet.Name, subnet.SubnetInfo.IpRanges);
+                                    } catch (System.Exception restoreError) {
+                                        _log.Error("Unable to restore IP ranges", restoreError);
+                                    }
+                                }
                                 return TaskResult.Fail(InvalidGateway.Format(subnet.GatewayAddress.ToString(), subnet.Name));
                             }
 
