@@ -76,14 +76,12 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         }
 
         /// <summary>
-        /// True only when the set of configured names equals the set of actual names, which means
-        /// every rename is a permutation of the existing names.
+        /// True when any node is to be renamed to a name that another node currently holds.
         /// </summary>
         private static bool AreNamesBeingSwapped(ClusterContext context)
         {
-            var configuredNames = context.Nodes.Select(node => node.Config.NodeName);
-            var actualNames = context.Nodes.Select(node => node.Info.Name);
-            return new HashSet<String>(configuredNames).SetEquals(actualNames);
+            return context.Nodes.Any(node => node.Info.Name != node.Config.NodeName
+                && context.Nodes.Any(other => other.Info.Name == node.Config.NodeName));
         }
 
         private static void GatherNodeDetails(ClusterContext context)
