@@ -20,13 +20,13 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         /// Lists every management address being configured, so each can be checked for an existing
         /// responder before it is assigned.
         /// </summary>
-        public override IEnumerable<AddressInfo> GetInterfacesToPing(SystemSetup.Model.ClusterContext cluster)
+        public override AddressInfo[] GetInterfacesToPing(SystemSetup.Model.ClusterContext cluster)
         {
             // find the first cluster mgmt subnet
             var managementNetwork = cluster.Config.Subnets.FirstOrDefault(s => (s.Type & SystemSetup.Model.SubnetType.Management) != 0 && !s.IsDeleted);
 
-            // Deferred query: managementNetwork.Name is read only when the result is enumerated,
-            // and a missing management subnet then throws NullReferenceException.
+            // managementNetwork.Name is read for each address, so a missing management subnet
+            // throws NullReferenceException.
             var addresses =
                 from iface in new ClusterManagementNetworkingSimplicityTask().GetAllInterfaces(cluster).Where(iface => iface.ConfiguringAddress != null)
                 select new AddressInfo
@@ -37,7 +37,7 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
                         DisplayName = iface.Name == "cluster_mgmt" ? "Cluster IP address" : "Node IP address",
                         CorrectiveSummaryAction = string.Format("\n\nRemove these addresses from the IP address range for Network {0}", managementNetwork.Name)
                     };
-            return addresses;
+            return addresses.ToArray();
         }
 
         public override string Description

@@ -15,10 +15,15 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         }
 
         /// <summary>
-        /// Yields nothing when no storage virtual machine name or primary address is configured, so
+        /// Returns nothing when no storage virtual machine name or primary address is configured, so
         /// there is nothing to probe.
         /// </summary>
-        public override IEnumerable<AddressInfo> GetInterfacesToPing(Model.ClusterContext cluster)
+        public override AddressInfo[] GetInterfacesToPing(Model.ClusterContext cluster)
+        {
+            return GetVserverInterfacesToPing(cluster).ToArray();
+        }
+
+        private IEnumerable<AddressInfo> GetVserverInterfacesToPing(Model.ClusterContext cluster)
         {
             if (!cluster.Config.VserverName.IsNullorWhitespace() && cluster.Config.VserverPrimaryAddress != null)
             {

@@ -15,7 +15,12 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         {
         }
 
-        public override IEnumerable<AddressInfo> GetInterfacesToPing(Model.ClusterContext cluster)
+        public override AddressInfo[] GetInterfacesToPing(Model.ClusterContext cluster)
+        {
+            return GetIscsiInterfacesToPing(cluster).ToArray();
+        }
+
+        private IEnumerable<AddressInfo> GetIscsiInterfacesToPing(Model.ClusterContext cluster)
         {
             if (cluster.Config.EnableIscsi)
             {
