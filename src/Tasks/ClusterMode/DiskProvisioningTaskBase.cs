@@ -23,9 +23,9 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
                 {
                     layoutList.Add(unit.DiskCounts.CreateFullLayout(unit.PrimaryNode.Name));
                 }
-                else if (poolOption == ClusterConfig.StorageProvisioningOptions.ActivePassive)
+                else if (unit.IsTwoNodeCluster && poolOption == ClusterConfig.StorageProvisioningOptions.ActivePassive)
                 {
-                    // ActivePassive only has a two-node form, so a single-node unit with this
+                    // ActivePassive only has a two-node form, so only a two-node unit with this
                     // option reaches here and uses SecondaryNode.
                     layoutList.AddRange(unit.DiskCounts.CreateActivePassiveLayout(unit.PrimaryNode.Name, unit.SecondaryNode.Name));
                 }
