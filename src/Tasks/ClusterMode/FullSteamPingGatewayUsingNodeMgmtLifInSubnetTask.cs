@@ -49,9 +49,9 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 
         public TaskResult Run(ClusterContext context)
         {
-            // First throws when no management subnet exists, so the null check below never sees
-            // null. Deleted subnets are not excluded here, unlike in the management ping task.
-            var subnet = context.Config.Subnets.First(sub => (sub.Type & SubnetType.Management) != 0);
+            // When no management subnet exists, subnet is null and the task reports success.
+            // Deleted subnets are not excluded here, unlike in the management ping task.
+            var subnet = context.Config.Subnets.FirstOrDefault(sub => (sub.Type & SubnetType.Management) != 0);
             
             if (subnet != null)
             {
