@@ -133,7 +133,7 @@ namespace DataONTAP.SystemSetup.Tasks
       }
       Errors.AddRange(another.Errors);
       Warnings.AddRange(another.Warnings);
-      ValidationErrors.AddRange(another.ValidationErrors);
+      _validationErrors.AddRange(another.ValidationErrors);
     }
   }
 
