@@ -258,12 +258,14 @@ namespace DataONTAP.SystemSetup.UI
                         message = e.SocketErrorCode == System.Net.Sockets.SocketError.AccessDenied
                                       ? "System Setup is unable to serve DHCP addresses. Ensure that no other programs are serving DHCP or listening on port 67"
                                       : String.Format(message, e.Message);
-                        DiscoveryMessage(message);
+                        DiscoveryMessageOccuredDelegate outer = DiscoveryMessage;
+                        if (outer != null) outer(message);
                     }
                     catch (Exception e)
                     {
                         message = String.Format(message, e.Message);
-                        DiscoveryMessage(message);
+                        DiscoveryMessageOccuredDelegate outer = DiscoveryMessage;
+                        if (outer != null) outer(message);
                     }
                 });
 
@@ -286,7 +288,8 @@ namespace DataONTAP.SystemSetup.UI
                 catch (Exception e)
                 {
                     message = String.Format(message, e.Message);
-                    DiscoveryMessage(message);
+                    DiscoveryMessageOccuredDelegate outer = DiscoveryMessage;
+                    if (outer != null) outer(message);
                 }
             });
 
