@@ -17,9 +17,9 @@ namespace DataONTAP.SystemSetup.UI
             var context = SynchronizationContext.Current;
             if (Program.UIContext != null && context != Program.UIContext)
             {
-                // Posts rather than sends, so the background caller does not wait for the UI
-                // thread.
-                Program.UIContext.Post(ignore => base.OnListChanged(e), null);
+                // Sends rather than posts, so the UI thread handles each change before the
+                // background caller changes the list again.
+                Program.UIContext.Send(ignore => base.OnListChanged(e), null);
                 return;
             }
             base.OnListChanged(e);
