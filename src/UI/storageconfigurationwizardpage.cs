@@ -589,9 +589,10 @@ namespace DataONTAP.SystemSetup.UI
 
             // Names are compared by their raw Text, so the check is case-sensitive and untrimmed.
             // "vol1" and "vol1 " count as different, even though the name properties trim them.
-            // Blank boxes are left out, so several empty boxes never count as duplicates.
+            // Blank and disabled boxes are left out, so several empty boxes never count as
+            // duplicates.
             var duplicatesVolumeBoxes = volumeBoxes
-                .Where(box => !box.Text.IsNullorWhitespace())
+                .Where(box => box.Enabled && !box.Text.IsNullorWhitespace())
                 .ToLookup(box => box.Text)
                 .Where(match => match.Count() > 1)
                 .SelectMany(group => group)
