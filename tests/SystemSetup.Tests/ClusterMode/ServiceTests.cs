@@ -85,6 +85,10 @@ namespace DataONTAP.SystemSetup.Tests.ClusterMode
             controller.System.RenameNode("node-01", "east-01");
             Assert.Equal("east-01", controller.System.GetNodeBySerial("700000000001").Node);
             Assert.Equal("east-01", controller.Aggr.GetDataAggregates().Single().AggrOwnershipAttributes.OwnerName);
+
+            // One disk beyond a full first group is added as a group of one.
+            controller.Aggr.CreateAggr("sas_data_2", "node-02", blocks, "SAS", 5, 4);
+            Assert.Equal(5, controller.Aggr.GetDataAggregates().Single(a => a.Name == "sas_data_2").AggrRaidAttributes.DiskCount);
         }
 
         [Fact]
@@ -106,6 +110,20 @@ namespace DataONTAP.SystemSetup.Tests.ClusterMode
             var controller = new ClusteredController("127.4.0.11", ClusteredController.ADMIN_USER, "", ManagementProtocol.Auto);
             Assert.Contains("8.1.2", controller.Net.GetVersion().Version);
             Assert.Equal(ConnectionType.Http, controller.GetConnectionType());
+        }
+
+        [Fact]
+        public void WithAutomaticProtocolACallOnAVserverIsRetriedOverHttpOnThatVserver()
+        {
+            var cluster = CreateTwoNodeCluster();
+            cluster.Aggr.CreateAggr("sas_data_1", "node-01", (long)_node1.Cluster.Disks[0].DiskRaidInfo.PhysicalBlocks, "SAS", 9, 9);
+            cluster.Vserver.CreateVserver("vs1", "vs1_root", "sas_data_1", "data vserver");
+            _node1.HttpsEnabled = false;
+
+            new ClusteredController("127.4.0.11", ClusteredController.ADMIN_USER, "", ManagementProtocol.Auto)
+                .Security.ModifyPassword("vs1", "vsadmin", "Vs-Secret-1");
+
+            Assert.Contains(_node1.Cluster.Logins, l => l.Vserver == "vs1" && l.Password == "Vs-Secret-1");
         }
 
         [Fact]

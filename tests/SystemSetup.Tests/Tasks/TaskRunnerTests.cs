@@ -89,6 +89,19 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
         }
 
         [Fact]
+        public void A_node_can_take_the_name_that_the_other_node_gives_up()
+        {
+            var pair = DiscoveredPair("127.6.15.");
+            pair.Cluster.Nodes[0].Config.NodeName = "node-02";
+            pair.Cluster.Nodes[1].Config.NodeName = "node-03";
+
+            var result = MonoRunner.Run(_workflow.CreateManagementNetworkFlow(), pair.Cluster, SimClusterPair.PingHearing());
+
+            Assert.True(result.Successful, string.Join("; ", result.Result.Errors) + result.Exception);
+            Assert.Equal(new[] { "node-02", "node-03" }, pair.State.Nodes.Select(n => n.Name));
+        }
+
+        [Fact]
         public void The_runner_reports_each_task_and_its_progress_then_runs_the_completion_task()
         {
             var pair = new SimClusterPair("127.6.13.");
