@@ -60,7 +60,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public string Get(string node0, string key)
         {
             var node = string.IsNullOrEmpty(node0) ? "localhost" : node0;
-            // ontap registry get commands are not multitenancy compliant, BURT748993
+            // ontap registry get commands are not multitenancy compliant
             var result = RegistryRetryIfNotReady(new[] { "node", "run", "-node", node, "-command", "registry", "get", key });
             // An unsuccessful CLI result gives an empty string rather than an exception.
             if (result.Successful())
