@@ -60,20 +60,20 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public string Get(string node0, string key)
         {
             var node = string.IsNullOrEmpty(node0) ? "localhost" : node0;
-            // ontap registry get commands are not multitenancy compliant, BURT748993
+            // ontap registry get commands are not multitenancy compliant
             var result = RegistryRetryIfNotReady(new[] { "node", "run", "-node", node, "-command", "registry", "get", key });
             // An unsuccessful CLI result gives an empty string rather than an exception.
             if (result.Successful())
             {
                 // Output should look like: mysetting1 = myvalue1
                 var value = result.CliOutput.Trim('\n');
-                // Output such as "mysetting1 = myvalue1" becomes " myvalue1"; the value is not
-                // trimmed, and any value holding a second '=' yields "".
+                // Output such as "mysetting1 = myvalue1" becomes "myvalue1"; any value holding a
+                // second '=' yields "".
                 var split = value.Split('=');
 
                 if(split.Length != 2) return "";
 
-                return split[1];
+                return split[1].Trim();
             }
 
             return "";
