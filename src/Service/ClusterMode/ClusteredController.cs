@@ -14,6 +14,7 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public static readonly OntapiCredential DefaultCredential = new OntapiCredential(ADMIN_USER, "");
 
         private bool _connected;
+        private static readonly System.Collections.Generic.HashSet<string> _controllerHosts = new System.Collections.Generic.HashSet<string>();
         private int _initialTimeout = Properties.Settings.Default.ClusterTimeoutMs;
 
         static ClusteredController()
@@ -76,6 +77,10 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
         public void Open()
         {
             CheckHostname(HostName);
+            lock (_controllerHosts)
+            {
+                _controllerHosts.Add(HostName);
+            }
             _controller = new NcController(HostName) { Credentials = _credentials };
             if (PreferredProtocol == SevenMode.ManagementProtocol.HTTP)
             {
@@ -258,9 +263,20 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
 
         #region Certificate Validation
 
+        /// <summary>
+        /// Controllers answer with their own self-signed certificates, so the check is skipped for
+        /// the hosts this class has opened; every other connection keeps the normal check.
+        /// </summary>
         private static void DisableCertificateVerification()
         {
-            global::System.Net.ServicePointManager.ServerCertificateValidationCallback = (a, b, c, d) => true;
+            global::System.Net.ServicePointManager.ServerCertificateValidationCallback = (a, b, c, d) =>
+            {
+                lock (_controllerHosts)
+                {
+                    return d == global::System.Net.Security.SslPolicyErrors.None ||
+                           a is HttpWebRequest && _controllerHosts.Contains(((HttpWebRequest)a).RequestUri.DnsSafeHost);
+                }
+            };
         }
 
         #endregion Certificate Validation

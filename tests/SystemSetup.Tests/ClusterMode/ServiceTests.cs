@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Security;
 using DataONTAP.SystemSetup.Service.ClusterMode;
 using DataONTAP.SystemSetup.Service.SevenMode;
 using GaldaLor.Ontapi;
@@ -98,6 +99,16 @@ namespace DataONTAP.SystemSetup.Tests.ClusterMode
 
             Assert.Throws<NaConnectionException>(() => controller.Net.GetVersion());
             Assert.Equal(ConnectionType.None, controller.GetConnectionType());
+        }
+
+        [Fact]
+        public void CertificateErrorsAreAcceptedOnlyFromTheControllersThatWereOpened()
+        {
+            Connect("127.4.0.11").Net.GetVersion();
+            var check = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+
+            Assert.True(check(System.Net.WebRequest.Create("https://127.4.0.11/"), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.False(check(System.Net.WebRequest.Create("https://localhost/updates"), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
         }
 
         [Fact]
