@@ -17,8 +17,8 @@ namespace DataONTAP.SystemSetup.Service.SevenMode
         public void SetSsh()
         {
             // "-f" and "-q" are passed to the setup command together with the key size arguments
-            // 768, 512 and 768.
-            var args = new[] {"secureadmin", "setup", "-f", "-q", "ssh", "768", "512", "768"};
+            // 2048, 1920 and 2048: the SSH1 server key stays 128 bits below its host key.
+            var args = new[] {"secureadmin", "setup", "-f", "-q", "ssh", "2048", "1920", "2048"};
             _controller.System.InvokeCli(args);
         }
 

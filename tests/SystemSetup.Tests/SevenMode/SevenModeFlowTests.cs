@@ -119,6 +119,7 @@ namespace DataONTAP.SystemSetup.Tests.SevenMode
             Assert.Equal("ntfs", pair.SimA.Volumes.Single(v => v.Name == "share1").SecurityStyle);
             Assert.Equal("started", pair.SimA.CifsState);
             Assert.True(pair.SimA.SshEnabled);
+            Assert.Contains("secureadmin setup -f -q ssh 2048 1920 2048", pair.SimA.CliHistory);
             foreach (var sim in new[] { pair.SimA, pair.SimB })
             {
                 Assert.Equal(new[] { "/vol/iscsi1", "/vol/nfs1", "/vol/share1" }, sim.SisPaths.Keys.OrderBy(p => p));
