@@ -84,15 +84,18 @@ namespace DataONTAP.SystemSetup.Service.ClusterMode
                 return AutoSupportTestState.Initiated;
             }
 
+            // Only the newest test message counts: older entries are from earlier tests.
+            var latest = result.AttributesList.OrderByDescending(info => info.SeqNum).Take(1).ToList();
+
             // Status == sent_successful: routing_complete == sent_successful, or Status == ondemand_ignore
-            if (result.AttributesList.Any(info => info.Status == "sent_successful" || info.Status == "ondemand_ignore"))
+            if (latest.Any(info => info.Status == "sent_successful" || info.Status == "ondemand_ignore"))
             {
                 return AutoSupportTestState.Tested;
             }
 
             // it takes a while to collect an ASUP so it is not an "error
             // AttemptCount is null at the beginning, then becomes 0
-            if (result.AttributesList.Any(info => info.Status != "collection_failed" && info.Status != "transmission_failed" && (info.AttemptCount == null || info.AttemptCount == 0)))
+            if (latest.Any(info => info.Status != "collection_failed" && info.Status != "transmission_failed" && (info.AttemptCount == null || info.AttemptCount == 0)))
             {
                 // Any entry not yet failed and with no attempts counts as still in progress, so
                 // success is checked before this and failure is the default.

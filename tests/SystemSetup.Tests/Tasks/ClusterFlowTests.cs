@@ -1,4 +1,5 @@
 using System.Linq;
+using DataONTAP.C.Types.Autosupport;
 using DataONTAP.SystemSetup.Model;
 using DataONTAP.SystemSetup.MVVM.ViewModel;
 using DataONTAP.SystemSetup.Service.ClusterMode;
@@ -105,6 +106,25 @@ namespace DataONTAP.SystemSetup.Tests.Tasks
             Assert.Equal(2, state.AutosupportConfigs.Count(c => c.IsEnabled == true));
             Assert.Contains(state.AutosupportHistory, h => h.NodeName == "cluster1-01");
             Assert.Contains(state.EmsMessages, m => SimClusterPair.EventId(m) == (int)SystemSetupEmsEvents.AutoSupportConfigComplete);
+        }
+
+        [Fact]
+        public void Support_reports_a_failed_test_message_although_an_earlier_one_was_delivered()
+        {
+            var pair = new SimClusterPair("127.6.7.");
+            SetUpManagementNetwork(pair);
+            pair.State.AutosupportHistory.Add(new AutosupportHistoryInfo
+            {
+                NodeName = "cluster1-01", Destination = (AsupDestinations)"http", Trigger = "callhome.invoke",
+                Status = "sent_successful", AttemptCount = 1, SeqNum = 1
+            });
+            pair.State.AutoSupportDelivers = false;
+            pair.Cluster.Config.AutoSupportIsEnabled = true;
+
+            AssertSucceeded(MonoRunner.Run(_workflow.CreateSupportConfigurationFlow(), pair.Cluster));
+            new ClusterTestAutoSupportTask().Run(pair.Cluster);
+
+            Assert.Equal(AutoSupportTestState.Failed, pair.Cluster.AutoSupportTestState);
         }
 
         [Fact]
