@@ -14,6 +14,7 @@ namespace DataONTAP.SystemSetup.UI
     {
         private readonly ISystemSetupWizardModel _wizardModel;
         private readonly ClusterSummaryWizardPage _view;
+        private string _reportFilePath;
 
         public ClusterSummaryPresenter(ISystemSetupWizardModel wizardModel)
         {
@@ -64,14 +65,14 @@ namespace DataONTAP.SystemSetup.UI
             };
 
             report.Initialize();
-            var reportFilePath = GetReportFilePath();
+            var reportFilePath = _reportFilePath = GetReportFilePath();
             Directory.CreateDirectory(Path.GetDirectoryName(reportFilePath));
             File.WriteAllText(reportFilePath, report.TransformText());
         }
 
         internal Uri GetSummaryReportUrl()
         {
-            return new Uri("file:///" + GetReportFilePath().Replace(@"\", @"/"));
+            return new Uri("file:///" + _reportFilePath.Replace(@"\", @"/"));
         }
 
         internal string GetReportFilePath()
@@ -93,9 +94,8 @@ namespace DataONTAP.SystemSetup.UI
             else
             {
                 // With no log file, the name depends on the current time to the second, so each
-                // call in this branch can produce a different path. The later URL lookup may then
-                // point at a file other than the one just written if the second changes between
-                // the two calls.
+                // call in this branch can produce a different path. The URL therefore names the
+                // path that GenerateSummaryReport kept.
                 var now = System.DateTime.Now;
                 path = @"%USERPROFILE%\" + OemInfo.BrandShort + @"\SystemSetup\SystemSetup_" + now.ToString("yyyy-MM-dd_HH-mm-ss") + ".html";
                 path = System.Environment.ExpandEnvironmentVariables(path);

@@ -13,6 +13,7 @@ namespace DataONTAP.SystemSetup.UI
     {
         readonly ISystemSetupWizardModel _wizardModel;
         readonly ConfigurationSummaryWizardPage _view;
+        string _reportFilePath;
 
         public ConfigurationSummaryViewModel(ISystemSetupWizardModel wizardModel)
         {
@@ -103,14 +104,15 @@ namespace DataONTAP.SystemSetup.UI
         {
             var template = new SummaryReportTemplate(_wizardModel.SevenModeControllers);
 
-            var reportFilePath = GetReportFilePath();
+            var reportFilePath = _reportFilePath = GetReportFilePath();
             Directory.CreateDirectory(Path.GetDirectoryName(reportFilePath));
             File.WriteAllText(reportFilePath, template.TransformText());
         }
 
         internal Uri GetSummaryReportUrl()
         {
-            return new Uri("file:///" + GetReportFilePath().Replace("\\", "/"));
+            // The path of the report last written: a timestamped name can differ on each call.
+            return new Uri("file:///" + _reportFilePath.Replace("\\", "/"));
         }
 
         /// <summary>
