@@ -176,10 +176,10 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
 
                 // Pushes the final value to the bound source, because the binding's own LostFocus
                 // trigger fires only for property changes.
-                passwordBox.GetBindingExpression(PasswordProperty).UpdateSource();
+                passwordBox.GetBindingExpression(PasswordProperty)?.UpdateSource();
 
                 // deal with not-changed password box
-                passwordBox.GetBindingExpression(PasswordProperty).UpdateTarget();
+                passwordBox.GetBindingExpression(PasswordProperty)?.UpdateTarget();
             }
         }
 
@@ -197,7 +197,7 @@ namespace DataONTAP.SystemSetup.MVVM.Framework
                 }
 
                 SetPassword(passwordBox, passwordBox.Password);
-                passwordBox.GetBindingExpression(PasswordProperty).UpdateSource();
+                passwordBox.GetBindingExpression(PasswordProperty)?.UpdateSource();
             }
         }
 
