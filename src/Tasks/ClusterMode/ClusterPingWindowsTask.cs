@@ -23,6 +23,8 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
         {
             public IPAddress Address;
             public string DisplayName;
+            /// <summary>Appended once to the in-use message when this address answers.</summary>
+            public string CorrectiveSummaryAction;
         }
 
         /// <summary>
@@ -77,7 +79,8 @@ namespace DataONTAP.SystemSetup.Tasks.ClusterMode
 
                     if (inUseAddressNames.Any())
                     {
-                        var message = ResourceStrings.ClusterPingWindowsTask_AddressesInUse(string.Join("\n ", inUseAddressNames));
+                        var message = ResourceStrings.ClusterPingWindowsTask_AddressesInUse(string.Join("\n ", inUseAddressNames)) +
+                                      string.Concat(interfacesToPing.Where(lif => reachableAddresses.Contains(lif.Address)).Select(lif => lif.CorrectiveSummaryAction).Distinct());
 
                         _log.Error(message);
                         return TaskResult.Fail(message);
